@@ -1,0 +1,7 @@
+using UnityEngine;
+
+
+public interface ModulesPanGestureRecognizerDelegate
+{
+	void didPan( ModulesPanGestureRecognizer recognizer );
+}

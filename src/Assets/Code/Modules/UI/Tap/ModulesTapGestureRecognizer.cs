@@ -1,0 +1,7 @@
+using UnityEngine;
+
+
+public interface ModulesTapGestureRecognizerDelegate
+{
+	void didTap( ModulesTapGestureRecognizer recognizer );
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public abstract class Entity {
+	public abstract string EntityType { get; set; }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class MessangerGameMessageSubscriber {
+	public int deliveryPriority;
+	public MessangerGameMesageReceiver receiver;
+}

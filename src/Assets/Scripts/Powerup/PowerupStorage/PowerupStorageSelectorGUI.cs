@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface PowerupStorageSelectorProtocol 
+{
+	void powerupSelected( int powerupType, int powerupsNo );
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class SceneNodeCrossbowArmNode : MonoBehaviour
+{
+	void Start ()
+	{
+	
+	}
+	
+	void Update ()
+	{
+	
+	}
+}

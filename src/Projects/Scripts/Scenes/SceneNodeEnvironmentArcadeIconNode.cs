@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SceneNodeEnvironmentArcadeIconNode : MonoBehaviour
+{
+	public ControlSpriteButton controlNode; 
+}

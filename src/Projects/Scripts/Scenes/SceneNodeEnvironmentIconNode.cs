@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class SceneNodeEnvironmentIconNode : MonoBehaviour
+{
+	public GameObject padlock;
+	public ControlSpriteButton controlNode; 
+}

@@ -1,0 +1,4 @@
+public interface GameActionDelegate
+{
+    void gameActionDidFinish( GameAction action );
+}
