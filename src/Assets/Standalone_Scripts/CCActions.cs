@@ -4,8 +4,40 @@ using System.Collections.Generic;
 // Class emulating CCActions, from cocos2d. Not all methods are here, just the ones that we
 // use in the game.
 
+// Runs the actions given to it and ticks them every frame until they finish. Made on first use;
+// goes away with the scene, like its actions.
+public class CCActions : MonoBehaviour {
 
+	private static CCActions instance = null;
+	public static CCActions Instance {
+		get {
+			if (instance == null) {
+				instance = new GameObject("CCActions").AddComponent<CCActions>();
+			}
+			return instance;
+		}
+	}
 
+	private List<CCAction> actions = new List<CCAction>();
+
+	public void addAction(CCAction action, bool silently) {
+		actions.Add(action);
+		action.run();
+	}
+
+	public void stopActionByTag(int tag) {
+		actions.RemoveAll(action => action.tag == tag);
+	}
+
+	void Update() {
+		foreach (CCAction action in actions.ToArray()) {
+			if (actions.Contains(action) && action.actionState == CCAction.ActionState.ActionStateRunning) {
+				action.tick(Time.deltaTime);
+			}
+		}
+		actions.RemoveAll(action => action.actionState == CCAction.ActionState.ActionStateFinished);
+	}
+}
 
 public class CCAction {
 	public enum ActionState {ActionStateNotRunning, ActionStateRunning, ActionStateFinished};

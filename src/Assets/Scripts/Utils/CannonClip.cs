@@ -1,6 +1,4 @@
 using UnityEngine;
-using Common.Check;
-using Common.Log;
 
 using SP = GameDefs;
 

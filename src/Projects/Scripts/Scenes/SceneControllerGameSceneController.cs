@@ -461,7 +461,7 @@ public class SceneControllerGameSceneController : MonoBehaviour, GameDelegate, M
 			});
 		
 		GASequence loadingSequenceNode = GASequence.sequenceWithActions(loadingAnimationOut, loadingNodeStop);
-		GAParallel finalAction = GAParallel.parallelWithActions(loadingSequenceNode, pauseMenuHideAction());
+		GameAction finalAction = GAParallel.parallelWithActions(loadingSequenceNode, pauseMenuHideAction());
 		
 		return GASequence.sequenceWithActions(stopGameStage, loadingNodeRun, loadingAnimationIn, changeLevel, startGameStage, finalAction);
 	}

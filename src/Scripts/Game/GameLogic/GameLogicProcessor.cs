@@ -1,6 +1,4 @@
 using UnityEngine;
-using Common.Log;
-using Common.Check;
 
 using SP = GameDefs;
 

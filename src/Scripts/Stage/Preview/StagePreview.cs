@@ -1,4 +1,2 @@
 using UnityEngine;
-using Common.Check;
-using Common.Log;
 using SP = GameDefs;

@@ -22,10 +22,10 @@ public class GameMasterScoring : MessangerGameMesageReceiver {
 	public void activate() {
 		scorePointTextCache = new AnimatedNodeCache("Prefabs/HUD/ScorePointsLabel", gameMaster.sceneNode.gameObject, GameScorePointTextCacheInitialSize);
 
-		dropBonusTextNode = (Instantiate(Resources.Load("Prefabs/HUD/ScoreDropBonusPointsLabel")) as GameObject).GetComponent<SceneNodeTextWithLabelNode>();
+		dropBonusTextNode = (Object.Instantiate(Resources.Load("Prefabs/HUD/ScoreDropBonusPointsLabel")) as GameObject).GetComponent<SceneNodeTextWithLabelNode>();
 		dropBonusTextNode.transform.parent = gameMaster.sceneNode.transform;
 
-		comboBonusTextNode = (Instantiate(Resources.Load("Prefabs/HUD/ScoreComboBonusPointsLabel")) as GameObject).GetComponent<SceneNodeTextWithLabelNode>();
+		comboBonusTextNode = (Object.Instantiate(Resources.Load("Prefabs/HUD/ScoreComboBonusPointsLabel")) as GameObject).GetComponent<SceneNodeTextWithLabelNode>();
 		comboBonusTextNode.transform.parent = gameMaster.sceneNode.transform;
 
 		messenger.subscribeReceiverForMessageTypeWithPriority(this, GameMessages.MessageTypeStageResolved, 100);
@@ -46,8 +46,8 @@ public class GameMasterScoring : MessangerGameMesageReceiver {
 
 		scorePointTextCache = null;
 
-		Destroy(dropBonusTextNode);
-		Destroy(comboBonusTextNode);
+		Object.Destroy(dropBonusTextNode);
+		Object.Destroy(comboBonusTextNode);
 	}
 
 	public void receiveMessage(MessangerGameMessage message) {

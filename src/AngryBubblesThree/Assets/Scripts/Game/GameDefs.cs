@@ -102,6 +102,7 @@ public class GameDefs {
 	{
 		GameResultMinusOne_ = -1,
 		GameResultStageResolved = 0,
+		GameResultWin = GameResultStageResolved,
 		GameResultNoMoreShootingBubbles,
 	}
 
@@ -140,11 +141,13 @@ public class GameDefs {
 		BubbleTypeBaloonLaser,
 		BubbleTypePowerupPause,
 		BubbleTypesCount,
+		BubbleTypeMAX = BubbleTypesCount,
 		BubbleTypeMinusOne_ = -1,
 	};
 
 	public const BubbleType BubbleTypesStart = BubbleType.BubbleTypeBaloonBlack;
 	public const BubbleType BubbleTypesEnd = BubbleType.BubbleTypesCount;
+	public const int NumberOfBubbleTypes = (int)BubbleType.BubbleTypesCount;
 
 	public class BubbleTypeInfo {
 		public bool participateInInitialMixing;

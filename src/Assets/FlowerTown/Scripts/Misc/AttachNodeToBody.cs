@@ -31,6 +31,14 @@ public class AttachNodeToBody : MessangerGameMesageReceiver
 
     public void apply()
     {
+        if(!ignorePosition)
+        {
+            node.transform.position = rbody.position;
+        }
+        if(!ignoreRotation)
+        {
+            node.transform.rotation = Quaternion.Euler(0, 0, rbody.rotation);
+        }
     }
 
     public void receiveMessage(MessangerGameMessage message)

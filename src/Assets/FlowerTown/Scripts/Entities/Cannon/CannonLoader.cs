@@ -85,8 +85,6 @@ public class CannonLoader : CannonClipDelegate, MessangerGameMesageReceiver
 		attachBubble(bubble1);
 		attachNextBubble(bubble0);
 
-        var entity = world.makeEntityWithType("Bubble", new Dictionary<object, object>() { { "type", (int)GameDefs.BubbleType.Unused } } );
-        Bubble bubble = (Bubble) entity;
     }
 
 
@@ -148,7 +146,7 @@ public class CannonLoader : CannonClipDelegate, MessangerGameMesageReceiver
 		for (int i = 0; i < capacity; ++i)
 		{
 			var entity = world.makeEntityWithType("Bubble", null);
-			entity.node.gameObject.SetActive(false);
+			((Bubble)entity).node.gameObject.SetActive(false);
 
 			Bubble bubble = (Bubble)entity;
 			prewarmedBubbles.Add(bubble);
