@@ -14,8 +14,8 @@ public static partial class GameStart
 		Engine.RegisterScene(MainSceneName, buildMainScene);
 		Engine.RegisterPrefab("Prefabs/Menu/PuzzleLevelIconNode", delegate() { return levelIconNode("PuzzleLevelIconNode", false); });
 		Engine.RegisterPrefab("Prefabs/Menu/ArcadeLevelIconNode", delegate() { return levelIconNode("ArcadeLevelIconNode", true); });
-		Engine.RegisterPrefab("Prefabs/Menu/MenuHelp", delegate() { return menuHelp("MenuHelp", "Help"); });
-		Engine.RegisterPrefab("Prefabs/Menu/MenuAbout", delegate() { return menuHelp("MenuAbout", "About"); });
+		Engine.RegisterPrefab("Prefabs/Menu/MenuHelp", delegate() { return menuHelp("MenuHelp", "Help.Aim.Title;Help.Aim.Text", "Help.Match.Title;Help.Match.Text", "Help.Powerups.Title;Help.Powerups.Text"); });
+		Engine.RegisterPrefab("Prefabs/Menu/MenuAbout", delegate() { return menuHelp("MenuAbout", "About.Title", "About.Text"); });
 		Application.LoadLevel(SplashSceneName);
 	}
 
@@ -53,7 +53,7 @@ public static partial class GameStart
 	}
 
 	// touch button: sends `method` (with itself as argument) to `target` when tapped
-	static ControlSpriteButton button(string name, GameObject parent, float x, float y, GameObject target, string method, float w = 1.2f, float h = 1f)
+	static ControlSpriteButton button(string name, GameObject parent, float x, float y, GameObject target, string method, float w = 1.2f, float h = 0.8f)
 	{
 		GameObject o = node(name, parent, x, y);
 		o.AddComponent<SpriteRenderer>();

@@ -1,7 +1,8 @@
-// The main scene: singletons (touch, sound, sprites, texts, actions, physics, ads), the background, the main menu with its
+// The main scene: singletons (touch, sound, sprites, texts, web view bindings, FPS), the background, the main menu with its
 // islands, carousels, summary and buttons, the pause menu and the game scene controller. Layout on the 7.68 x 10.24 screen
-// (rows of buttons): y 4.6 back and stars; 3.3 islands; 2.0 puzzle/arcade; 0.8 and -0.5 carousels; -1.6 help/about
-// buttons; -2.7 summary buttons; -4.7 sound/more games/help/about. The pause menu's panels wait off screen to the right.
+// (rows): y 4.7 back and stars; 3.6 islands; 2.4 puzzle/arcade; 0.3..1.5 and -1.7..-0.1 the carousels' items; -2.2
+// help/about buttons; -3.2 summary buttons; -4 level statistics; -4.7 sound/more games/help/about. The pause menu's
+// panels wait off screen to the right (x 8, 16, 24, 32), where a slide-in starts.
 using UnityEngine;
 
 public static partial class GameStart
@@ -58,7 +59,8 @@ public static partial class GameStart
 
 		GameObject menu = node("MainMenu", null, 0, 0);
 		SceneNodeMainMenuNode m = menu.AddComponent<SceneNodeMainMenuNode>();
-		animator(menu, "MainMenu_Idle", "MainMenu_Idle", "checkReward");
+		// the intro ends with the daily reward check; the puzzle and arcade step-ins show their stars counters
+		animator(menu, "MainMenu_Idle", "MainMenu_Idle", "checkReward", "puzzleStepIn", "setupPuzzleStarsCounter", "arcadeStepIn", "setupArcadeStarsCounter");
 		GameObject back = node("BackKeyHandler", null, 0, 0);
 		BackKeycodeHandler backKey = back.AddComponent<BackKeycodeHandler>();
 		backKey.gameObject = menu;
@@ -69,9 +71,9 @@ public static partial class GameStart
 		touchLayer.callbackObject = menu;
 
 		// top bar
-		GameObject backButton = button("ButtonBack", menu, -3f, 4.6f, menu, "onBack").gameObject;
+		GameObject backButton = button("ButtonBack", menu, -3f, 4.7f, menu, "onBack").gameObject;
 		m.buttonBackSpriteFader = backButton.AddComponent<SpriteFader>();
-		GameObject stars = node("Stars", menu, 2.6f, 4.6f);
+		GameObject stars = node("Stars", menu, 2.6f, 4.7f);
 		sprite("star", stars, -0.7f, 0);
 		m.starsSpriteFader = stars.AddComponent<SpriteFader>();
 		m.starsCounterNode = stars.AddComponent<SceneNodeStarsCounterNode>();
@@ -88,7 +90,7 @@ public static partial class GameStart
 		for (int i = 0; i < 4; i++) {
 			m.environmentHeaderParents[i] = node("EnvironmentHeader" + environmentNames[i], menu, 0, 4.0f);
 			sprite("header", m.environmentHeaderParents[i], 0, 0);
-			ControlSpriteButton icon = button("EnvironmentIcon" + environmentNames[i], menu, -2.7f + i * 1.8f, 3.3f, menu, "onSelectEnvironment" + environmentNames[i], 1.6f, 1.2f);
+			ControlSpriteButton icon = button("EnvironmentIcon" + environmentNames[i], menu, -2.7f + i * 1.8f, 3.6f, menu, "onSelectEnvironment" + environmentNames[i], 1.6f, 1.2f);
 			SceneNodeEnvironmentIconNode iconNode = icon.gameObject.AddComponent<SceneNodeEnvironmentIconNode>();
 			iconNode.controlNode = icon;
 			island(icon.gameObject);
@@ -99,25 +101,25 @@ public static partial class GameStart
 		}
 
 		// mode buttons and the arcade island
-		button("ButtonPuzzle", menu, -2.4f, 2f, menu, "onSelectPuzzle", 2f, 1f);
-		button("ButtonArcade", menu, 0, 2f, menu, "onSelectArcade", 2f, 1f);
-		ControlSpriteButton arcadeIcon = button("EnvironmentIconArcade", menu, 2.4f, 2f, menu, "onSelectArcadeIconNode", 2f, 1f);
+		button("ButtonPuzzle", menu, -2.4f, 2.4f, menu, "onSelectPuzzle", 2f, 0.8f);
+		button("ButtonArcade", menu, 0, 2.4f, menu, "onSelectArcade", 2f, 0.8f);
+		ControlSpriteButton arcadeIcon = button("EnvironmentIconArcade", menu, 2.4f, 2.4f, menu, "onSelectArcadeIconNode", 2f, 0.8f);
 		arcadeIcon.gameObject.AddComponent<SceneNodeEnvironmentArcadeIconNode>().controlNode = arcadeIcon;
 		arcadeIcon.gameObject.AddComponent<SpriteSortingLayerUpdater>().origninalSortingLayerName = "Menu1";
 		island(arcadeIcon.gameObject);
 		m.environmentArcadeIconNode = arcadeIcon.gameObject;
 
 		// level carousels
-		m.puzzleLevelSelectionCarouselFrontNode = carousel("PuzzleLevelSelectionCarousel", menu, 0.8f);
-		m.arcadeLevelSelectionCarouselFrontNode = carousel("ArcadeLevelSelectionCarousel", menu, -0.5f);
+		m.puzzleLevelSelectionCarouselFrontNode = carousel("PuzzleLevelSelectionCarousel", menu, 1.85f, -1f);
+		m.arcadeLevelSelectionCarouselFrontNode = carousel("ArcadeLevelSelectionCarousel", menu, 0.4f, -1.4f);
 
 		// level statistics and loading stripe
-		GameObject statistics = node("LevelStatistics", menu, 0, -3.7f);
+		GameObject statistics = node("LevelStatistics", menu, 0, -4f);
 		m.levelStatisticsNode = statistics.AddComponent<SceneNodeLevelStatisticsNode>();
 		animator(statistics, null);
 		m.levelStatisticsNode.bestScoreNode = labelText("BestScore", statistics, -1.8f, 0);
 		m.levelStatisticsNode.lastScoreNode = labelText("LastScore", statistics, 1.8f, 0);
-		m.moreLevelsStatsNode = node("MoreLevelStats", menu, 0, -3.7f).AddComponent<SceneNodeMoreLevelStatsNode>();
+		m.moreLevelsStatsNode = node("MoreLevelStats", menu, 0, -4f).AddComponent<SceneNodeMoreLevelStatsNode>();
 		GameObject loading = node("Loading", menu, 0, 0);
 		m.loadingNode = loading.AddComponent<SceneNodeMainMenuLoadingNode>();
 		animator(loading, null);
@@ -158,12 +160,14 @@ public static partial class GameStart
 		animator(o, "Island_Idle", "Island_Idle", "playAnim");
 	}
 
-	static GameObject carousel(string name, GameObject parent, float y)
+	// a level carousel drawn at 0.7 scale; its items lie below its centre, where its pan area is
+	static GameObject carousel(string name, GameObject parent, float y, float panY)
 	{
 		GameObject o = node(name, parent, 0, y);
-		BoxCollider2D c = box(o, 7.68f, 1.2f);
+		o.transform.localScale = new Vector3(0.7f, 0.7f, 1);
+		box(o, 10.97f, 2.4f);
 		o.AddComponent<ModulesCarouselMenu>();
-		o.AddComponent<ModulesPanGestureRecognizer>().pCollider = c;
+		o.AddComponent<ModulesPanGestureRecognizer>().pCollider = box(node("PanArea", o, 0, panY), 10.97f, 2.4f);
 		return o;
 	}
 
@@ -191,10 +195,10 @@ public static partial class GameStart
 		localizer.spriteAtlas = SpriteLocalizer.SpriteAtlas.MenuText;
 		localizer.spriteRenderers = new SpriteRenderer[] { m.summaryLeftStampNode, m.summaryRightStampNode };
 		localizer.images = new UnityEngine.UI.Image[0];
-		button("ButtonSummaryOk", s, -3f, -2.7f, menu, "onSelectSummaryOk");
-		button("ButtonSummaryRestart", s, -1.5f, -2.7f, menu, "onSelectSummaryRestart");
-		m.summaryPlayNextButton = button("ButtonSummaryPlayNext", s, 0, -2.7f, menu, "onSelectSummaryPlayNext");
-		m.summaryAreaButton = button("ButtonSummaryArea", s, 1.5f, -2.7f, menu, "summaryAreaButtonOnPressed").gameObject;
+		button("ButtonSummaryOk", s, -3f, -3.2f, menu, "onSelectSummaryOk");
+		button("ButtonSummaryRestart", s, -1.5f, -3.2f, menu, "onSelectSummaryRestart");
+		m.summaryPlayNextButton = button("ButtonSummaryPlayNext", s, 0, -3.2f, menu, "onSelectSummaryPlayNext");
+		m.summaryAreaButton = button("ButtonSummaryArea", s, 1.5f, -3.2f, menu, "summaryAreaButtonOnPressed").gameObject;
 	}
 
 	static SceneNodeGamePauseMenuNode pauseMenu(SceneControllerGameSceneController scene)

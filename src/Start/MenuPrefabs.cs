@@ -27,24 +27,35 @@ public static partial class GameStart
 		return o;
 	}
 
-	// help or about pop-up: texts ("key" or "titleKey;textKey", translated at Awake), versions and buttons;
-	// slides in ("MenuHelp_SlideIn" ends with slideInStart) and out (OK sets "slide", which ends with slideOutFinished)
-	static GameObject menuHelp(string name, string keys)
+	// help or about pop-up: texts ("key" or "titleKey;textKey", translated at Awake), versions and UI buttons (they answer
+	// while the TouchDispatcher is off); slides in ("MenuHelp_SlideIn" ends with slideInStart) and out (OK sets "slide",
+	// which ends with slideOutFinished)
+	static GameObject menuHelp(string name, params string[] texts)
 	{
 		GameObject o = node(name, null, 0, 0);
 		SceneNodeMenuHelpNode h = o.AddComponent<SceneNodeMenuHelpNode>();
 		h.animator = animator(o, "MenuHelp_SlideIn", "MenuHelp_SlideIn", "slideInStart", "slide", "slideOutFinished");
 		sprite("background", o, 0, 0.5f);
-		h.texts = new Text[] { uiText("Title", o, 0, 3.5f, keys + ".Title"), uiText("Text", o, 0, 1f, keys + ".Title;" + keys + ".Text") };
+		h.texts = new Text[texts.Length];
+		for (int i = 0; i < texts.Length; i++) {
+			h.texts[i] = uiText("Text" + (i + 1), o, 0, 3.5f - 1.2f * i, texts[i]);
+		}
 		h.gameVersion = uiText("GameVersion", o, -2f, -0.8f, "");
 		h.aatKitVersion = uiText("AATKitVersion", o, 2f, -0.8f, "");
-		button("ButtonOk", o, -3f, -1.6f, o, "buttonOkOnClick");
-		button("ButtonRate", o, -1.5f, -1.6f, o, "buttonRTGOnClick");
-		button("ButtonShare", o, 0, -1.6f, o, "buttonShareOnClick");
-		button("ButtonFeedback", o, 1.5f, -1.6f, o, "butttonFeedbackOnClick");
-		button("ButtonFacebook", o, 3f, -1.6f, o, "buttonFBClicked");
-		button("ButtonStudio", o, 3f, -2.7f, o, "buttonDrameRioOnClick");
+		uiButton("ButtonOk", o, -3f, -2.2f, h, "buttonOkOnClick");
+		uiButton("ButtonRate", o, -1.5f, -2.2f, h, "buttonRTGOnClick");
+		uiButton("ButtonShare", o, 0, -2.2f, h, "buttonShareOnClick");
+		uiButton("ButtonFeedback", o, 1.5f, -2.2f, h, "butttonFeedbackOnClick");
+		uiButton("ButtonFacebook", o, 3f, -2.2f, h, "buttonFBClicked");
+		uiButton("ButtonStudio", o, 3f, -3.2f, h, "buttonDrameRioOnClick");
 		return o;
+	}
+
+	static void uiButton(string name, GameObject parent, float x, float y, MonoBehaviour target, string method)
+	{
+		GameObject o = node(name, parent, x, y);
+		box(o, 1.2f, 0.8f);
+		Engine.SetOnClick(o.AddComponent<Button>(), target, method);
 	}
 
 	static Text uiText(string name, GameObject parent, float x, float y, string text)

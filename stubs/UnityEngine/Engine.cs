@@ -67,6 +67,7 @@ public static class Engine {
 		foreach (MonoBehaviour b in live.OfType<MonoBehaviour>())
 			if (Runs(b) && !b.started) { b.started = true; Invoke(b, "Start"); }
 		foreach (MonoBehaviour b in live.OfType<MonoBehaviour>()) if (Runs(b) && b.started) Invoke(b, "Update");
+		Physics2D.Step();
 		foreach (Animator a in live.OfType<Animator>()) if (Runs(a)) a.Advance(Step);
 		foreach (MonoBehaviour b in live.OfType<MonoBehaviour>()) if (Runs(b) && b.started) Invoke(b, "LateUpdate");
 		GUILabels.Clear();
@@ -91,6 +92,7 @@ public static class Engine {
 			if (go.activeInHierarchy)
 				foreach (MonoBehaviour b in go.components.OfType<MonoBehaviour>().ToArray()) if (b.awoken) Invoke(b, "OnApplicationPause", paused);
 	}
+	public static void SetOnClick(UI.Button button, MonoBehaviour target, string method) { button.target = target; button.method = method; }
 	public static string StateName(Animator animator) { return animator.state; } // for the player's dump
 	public static Vector3 WorldToScreen(Vector3 world) {
 		Vector3 cam = Camera.main.transform.position;

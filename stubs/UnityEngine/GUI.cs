@@ -28,4 +28,21 @@ public class Image : MonoBehaviour {
 	public void SetNativeSize() { }
 }
 
+// A UI button: a click (press and release on its object's Collider2D, whatever the game's own touch handling does, as
+// Unity's EventSystem) calls the method that the scene set with Engine.SetOnClick.
+public class Button : MonoBehaviour {
+	internal MonoBehaviour target;
+	internal string method;
+	bool pressed;
+
+	void Update() {
+		Vector2 p = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+		Collider2D c = GetComponent<Collider2D>();
+		bool over = c != null && c.OverlapPoint(p);
+		if (Input.GetMouseButtonDown(0)) pressed = over;
+		if (Input.GetMouseButtonUp(0) && pressed && over && target != null) target.SendMessage(method);
+		if (Input.GetMouseButtonUp(0)) pressed = false;
+	}
+}
+
 }

@@ -1,0 +1,5 @@
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+[Xunit.CollectionDefinition("Engine")]
+public class EngineCollection {
+}
