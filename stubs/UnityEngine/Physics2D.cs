@@ -36,7 +36,9 @@ public class Collider2D : Behaviour {
 		get { Vector3 s = transform.lossyScale; return (Vector2)transform.position + new Vector2(offset.x * s.x, offset.y * s.y); }
 	}
 	public virtual Bounds bounds { get { return new Bounds(Center, Vector3.zero); } }
-	public virtual bool OverlapPoint(Vector2 point) { return false; }
+	// a disabled collider, or one on an inactive object, is out of the physics world
+	public bool OverlapPoint(Vector2 point) { return enabled && gameObject.activeInHierarchy && Contains(point); }
+	internal virtual bool Contains(Vector2 point) { return false; }
 }
 
 public sealed class BoxCollider2D : Collider2D {
@@ -44,7 +46,7 @@ public sealed class BoxCollider2D : Collider2D {
 	public override Bounds bounds {
 		get { Vector3 s = transform.lossyScale; return new Bounds(Center, new Vector3(Mathf.Abs(size.x * s.x), Mathf.Abs(size.y * s.y), 0f)); }
 	}
-	public override bool OverlapPoint(Vector2 point) {
+	internal override bool Contains(Vector2 point) {
 		Vector3 half = bounds.size * 0.5f;
 		Vector2 c = Center;
 		return Mathf.Abs(point.x - c.x) <= half.x && Mathf.Abs(point.y - c.y) <= half.y;
@@ -55,7 +57,7 @@ public sealed class CircleCollider2D : Collider2D {
 	public float radius = 0.5f;
 	internal float WorldRadius { get { Vector3 s = transform.lossyScale; return radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y)); } }
 	public override Bounds bounds { get { float d = WorldRadius * 2f; return new Bounds(Center, new Vector3(d, d, 0f)); } }
-	public override bool OverlapPoint(Vector2 point) { return Vector2.Distance(point, Center) <= WorldRadius; }
+	internal override bool Contains(Vector2 point) { return Vector2.Distance(point, Center) <= WorldRadius; }
 }
 
 public class Collision2D {
