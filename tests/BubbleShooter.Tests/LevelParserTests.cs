@@ -12,11 +12,11 @@ public class LevelParserTests : ModulesGameLevelParserDelegate {
 	List<(GameDefs.BubbleType, int, int)> bubbles = new List<(GameDefs.BubbleType, int, int)>();
 	int bubblesCount;
 
-	public void levelParserDidReadBubbleWithType(ModulesGameLevelParser levelParser, GameDefs.BubbleType bubbleType, int row, int column) {
+	void ModulesGameLevelParserDelegate.levelParserDidReadBubbleWithType(ModulesGameLevelParser levelParser, GameDefs.BubbleType bubbleType, int row, int column) {
 		bubbles.Add((bubbleType, row, column));
 	}
 
-	public void levelParserDidReadBubblesCount(ModulesGameLevelParser levelParser, int count) {
+	void ModulesGameLevelParserDelegate.levelParserDidReadBubblesCount(ModulesGameLevelParser levelParser, int count) {
 		bubblesCount = count;
 	}
 

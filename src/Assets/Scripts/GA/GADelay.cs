@@ -16,6 +16,12 @@ public class GADelay : GameAction {
 
 		return action;
 	}
+
+	public override void run()
+	{
+		base.run();
+		dTime = 0.0f;
+	}
 	
 	public override void update(float dt)
 	{

@@ -103,8 +103,7 @@ public class MessangerGameMessanger {
 		MessangerGameMessageSubscriberIterator iterator = MessangerGameMessageSubscriberIterator.iteratorWithArray(subscribers.ToArray());
 		List<MessangerGameMessageSubscriberIterator> iterators = messageSubscribersIterators[message.type];
 		
-		//add iterator
-		iterators.Add(iterator);
+		//the iterator walks a copy: subscribers added or removed meanwhile must not move it
 		
 		while(iterator.hasNextObject()) {
 			MessangerGameMessageSubscriber subscriber = (MessangerGameMessageSubscriber)iterator.nextObect();

@@ -101,7 +101,7 @@ public class CannonUnlimitedRandomClip : CannonClip {
 
 		// do the probability roll
 		j = 0;
-		int val = UnityEngine.Random.Range(0, aux - 1);
+		int val = UnityEngine.Random.Range(0, aux);
 		for (j = 0; ; j++) {
 			if (sampledShootingTypes[j]) {
 				if (val < sampledTypes[j]) {
