@@ -16,6 +16,7 @@ public static partial class GameStart
 		Engine.RegisterPrefab("Prefabs/Menu/ArcadeLevelIconNode", delegate() { return levelIconNode("ArcadeLevelIconNode", true); });
 		Engine.RegisterPrefab("Prefabs/Menu/MenuHelp", delegate() { return menuHelp("MenuHelp", "Help.Aim.Title;Help.Aim.Text", "Help.Match.Title;Help.Match.Text", "Help.Powerups.Title;Help.Powerups.Text"); });
 		Engine.RegisterPrefab("Prefabs/Menu/MenuAbout", delegate() { return menuHelp("MenuAbout", "About.Title", "About.Text"); });
+		registerGamePrefabs();
 		Application.LoadLevel(SplashSceneName);
 	}
 

@@ -4,6 +4,7 @@
 // help/about buttons; -3.2 summary buttons; -4 level statistics; -4.7 sound/more games/help/about. The pause menu's
 // panels wait off screen to the right (x 8, 16, 24, 32), where a slide-in starts.
 using UnityEngine;
+using System.Collections.Generic;
 
 public static partial class GameStart
 {
@@ -132,6 +133,18 @@ public static partial class GameStart
 		button("ButtonMoreGames", menu, -1.5f, -4.7f, menu, "onSelectGetMoreGames");
 		button("ButtonHelp", menu, 0, -4.7f, menu, "onSelectShowHelp");
 		button("ButtonAbout", menu, 1.5f, -4.7f, menu, "onSelectShowAbout");
+
+		// what the menu's animations show and hide (the loading stripe stays: it runs while the menu is cleared)
+		MainMenuAnimationCurves curves = menu.AddComponent<MainMenuAnimationCurves>();
+		curves.animator = menu.GetComponent<Animator>();
+		curves.summary = menu.transform.FindChild("Summary").gameObject;
+		List<GameObject> panels = new List<GameObject>();
+		foreach (Transform child in menu.transform) {
+			if (child.gameObject != curves.summary && child.gameObject != loading) {
+				panels.Add(child.gameObject);
+			}
+		}
+		curves.panels = panels.ToArray();
 
 		// pause menu and the game scene controller
 		GameObject controller = node("SceneControllerGameSceneController", null, 0, 0);

@@ -2,14 +2,14 @@ using UnityEngine;
 
 public class MessangerGameMessageSubscriberIterator {
 	public int arrayIndex;
-	public object[] array;
+	public System.Collections.IList array;
 
-	public static MessangerGameMessageSubscriberIterator iteratorWithArray(object[] array)
+	public static MessangerGameMessageSubscriberIterator iteratorWithArray(System.Collections.IList array)
 	{
 		return initIteratorWithArray(array);
 	}
 
-	private static MessangerGameMessageSubscriberIterator initIteratorWithArray(object[] array)
+	private static MessangerGameMessageSubscriberIterator initIteratorWithArray(System.Collections.IList array)
 	{
 		MessangerGameMessageSubscriberIterator iterator = new MessangerGameMessageSubscriberIterator();
 		iterator.array = array;
@@ -19,7 +19,7 @@ public class MessangerGameMessageSubscriberIterator {
 
 	public bool hasNextObject()
 	{
-		return arrayIndex < array.Length;
+		return arrayIndex < array.Count;
 	}
 
 	public object nextObect()
@@ -32,14 +32,14 @@ public class MessangerGameMessageSubscriberIterator {
 	public void onAddObjectAtIndex(int index)
 	{
 		if (index < arrayIndex) {
-			arrayIndex--;
+			arrayIndex++;
 		}
 	}
 	
 	public void onRmoveObjectAtIndex(int index)
 	{
-		if (index <= arrayIndex) {
-			arrayIndex++;
+		if (index < arrayIndex) {
+			arrayIndex--;
 		}
 	}
 }

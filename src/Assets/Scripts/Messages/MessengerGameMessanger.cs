@@ -100,10 +100,11 @@ public class MessangerGameMessanger {
 		
 		List<MessangerGameMessageSubscriber> subscribers = messageSubscribers[message.type];
 		
-		MessangerGameMessageSubscriberIterator iterator = MessangerGameMessageSubscriberIterator.iteratorWithArray(subscribers.ToArray());
+		MessangerGameMessageSubscriberIterator iterator = MessangerGameMessageSubscriberIterator.iteratorWithArray(subscribers);
 		List<MessangerGameMessageSubscriberIterator> iterators = messageSubscribersIterators[message.type];
 		
-		//the iterator walks a copy: subscribers added or removed meanwhile must not move it
+		//add iterator
+		iterators.Add(iterator);
 		
 		while(iterator.hasNextObject()) {
 			MessangerGameMessageSubscriber subscriber = (MessangerGameMessageSubscriber)iterator.nextObect();

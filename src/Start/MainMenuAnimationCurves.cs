@@ -1,0 +1,30 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+// Stands for the main menu's animation curves, which the stand-in's Animator has no data for: while the menu is cleared
+// for a game (state MainMenu_Clear) its panels are hidden, and the summary shows only from its step-in to its step-out.
+// What the scripts themselves hid stays hidden.
+public class MainMenuAnimationCurves : MonoBehaviour {
+	public Animator animator;
+	public GameObject[] panels;
+	public GameObject summary;
+
+	private List<GameObject> hidden = new List<GameObject>();
+
+	void LateUpdate() {
+		string state = Engine.StateName(animator);
+		foreach (GameObject panel in panels) {
+			show(panel, state != "MainMenu_Clear");
+		}
+		show(summary, state.StartsWith("MainMenu_SummaryStepIn"));
+	}
+
+	private void show(GameObject panel, bool shown) {
+		if (!shown && panel.activeSelf) {
+			panel.SetActive(false);
+			hidden.Add(panel);
+		} else if (shown && hidden.Remove(panel)) {
+			panel.SetActive(true);
+		}
+	}
+}
