@@ -95,7 +95,9 @@ public static partial class GameStart
 		s.crossbow = crossbow(o);
 
 		// HUD along the bottom
+		// the stripe's slides (level start, cleared, failed) take 2 s: the unused bubbles pop while "cleared" shows
 		s.hudStripeNode = animated(sprite("HudStripe", o, 0, 0).gameObject, null);
+		s.hudStripeNode.GetComponent<Animator>().speed = Engine.ClipLength / 2f;
 		s.scoreNode = labelText("Score", o, -2.6f, -4.75f);
 		s.scoreNode.setText("000000");
 		GameObject counter = node("BubbleCounter", o, -1.3f, -4.6f);

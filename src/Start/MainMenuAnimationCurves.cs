@@ -2,7 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 
 // Stands for the main menu's animation curves, which the stand-in's Animator has no data for: while the menu is cleared
-// for a game (state MainMenu_Clear) its panels are hidden, and the summary shows only from its step-in to its step-out.
+// for a game (state MainMenu_Clear) its panels are hidden, and the summary shows only from its step-in to its step-out;
+// the summary's step-in starts with the play-next button off (the menu turns it on when the next level can be played).
 // What the scripts themselves hid stays hidden.
 public class MainMenuAnimationCurves : MonoBehaviour {
 	public Animator animator;
@@ -17,6 +18,9 @@ public class MainMenuAnimationCurves : MonoBehaviour {
 			show(panel, state != "MainMenu_Clear");
 		}
 		show(summary, state.StartsWith("MainMenu_SummaryStepIn"));
+		if (state == "MainMenu_SummaryStepStart") {
+			GetComponent<SceneNodeMainMenuNode>().summaryPlayNextButton.enabled = false;
+		}
 	}
 
 	private void show(GameObject panel, bool shown) {

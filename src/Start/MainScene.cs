@@ -2,7 +2,7 @@
 // islands, carousels, summary and buttons, the pause menu and the game scene controller. Layout on the 7.68 x 10.24 screen
 // (rows): y 4.7 back and stars; 3.6 islands; 2.4 puzzle/arcade; 0.3..1.5 and -1.7..-0.1 the carousels' items; -2.2
 // help/about buttons; -3.2 summary buttons; -4 level statistics; -4.7 sound/more games/help/about. The pause menu's
-// panels wait off screen to the right (x 8, 16, 24, 32), where a slide-in starts.
+// panels wait off screen to the right (x 8, 16, 24, 32), where a slide-in starts (PauseMenuAnimationCurves moves them).
 using UnityEngine;
 using System.Collections.Generic;
 
@@ -259,13 +259,15 @@ public static partial class GameStart
 		sm.powerupList = node("PowerupList", slot, 0, 0.5f);
 		sm.powerupListAnimator = animator(sm.powerupList, "SlotMachine_Rotate");
 		sm.powerups = new GameObject[5];
+		// powerup i on the wheel, so that it comes to the top when the list has turned i * 72 degrees
 		for (int i = 0; i < 5; i++) {
-			sm.powerups[i] = sprite("Slot_" + powerupTags[i], sm.powerupList, 0, 0.8f).gameObject;
+			float angle = i * 72 * Mathf.Deg2Rad;
+			sm.powerups[i] = sprite("Slot_" + powerupTags[i], sm.powerupList, 0.8f * Mathf.Sin(angle), 0.8f * Mathf.Cos(angle)).gameObject;
 			sm.powerups[i].tag = powerupTags[i];
 		}
 		button("ButtonSlotStop", slot, 0, -1f, slot, "stopRotating");
-		button("ButtonSlotOk", slot, -0.8f, -2.2f, target, "buttonRewardOkOnClick");
-		button("ButtonSlotCancel", slot, 0.8f, -2.2f, target, "buttonRewardCancelOnClick");
+		GameObject slotOk = button("ButtonSlotOk", slot, -0.8f, -2.2f, target, "buttonRewardOkOnClick").gameObject;
+		GameObject slotCancel = button("ButtonSlotCancel", slot, 0.8f, -2.2f, target, "buttonRewardCancelOnClick").gameObject;
 
 		// powerup selector
 		GameObject selector = node("PowerupStorageSelector", o, 32f, 0);
@@ -281,6 +283,12 @@ public static partial class GameStart
 		}
 		button("ButtonSelectorOk", selector, -0.8f, -3.6f, target, "onPowerupSelectorOk");
 		button("ButtonSelectorCancel", selector, 0.8f, -3.6f, target, "onPowerupSelectorCancel");
+
+		PauseMenuAnimationCurves curves = o.AddComponent<PauseMenuAnimationCurves>();
+		curves.animator = pauseAnimator;
+		curves.panels = new GameObject[] { panel, reward, slot, selector };
+		curves.slotMachineButtonNodes = new GameObject[] { slotOk, slotCancel };
+		curves.powerupListAnimator = sm.powerupListAnimator;
 		return p;
 	}
 

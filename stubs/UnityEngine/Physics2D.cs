@@ -80,11 +80,12 @@ public static class Physics2D {
 
 	// a live collider with its world shape for this moment
 	sealed class Shape {
-		public Collider2D c; public Rigidbody2D body; public bool circle; public Vector2 center, half; public float r;
+		public Collider2D c; public Rigidbody2D body; public bool circle; public Vector2 center, half; public float r; public int index;
 		public void Measure() {
 			center = c.Center;
 			if (c is CircleCollider2D cc) { circle = true; r = cc.WorldRadius; } else half = (Vector2)c.bounds.size * 0.5f;
 		}
+		public float Extent { get { return circle ? r : half.magnitude; } }
 	}
 
 	public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask) { return Cast(origin, 0f, direction, distance, layerMask); }
@@ -100,7 +101,7 @@ public static class Physics2D {
 			if (!go.asset && !go.destroyed && go.activeInHierarchy)
 				foreach (Component c in go.components)
 					if (c is Collider2D col && col.enabled && !col.destroyed) {
-						var s = new Shape { c = col, body = col.attachedRigidbody };
+						var s = new Shape { c = col, body = col.attachedRigidbody, index = shapes.Count };
 						s.Measure();
 						shapes.Add(s);
 					}
@@ -204,15 +205,37 @@ public static class Physics2D {
 		return RuntimeHelpers.GetHashCode(a) <= RuntimeHelpers.GetHashCode(b) ? (a, b) : (b, a);
 	}
 
+	// the shapes that a pairs with (its layer collides with theirs, another body) within reach of it, in scene order
+	static List<Shape> Partners(Shape a, Dictionary<int, List<Shape>> byLayer, float reach) {
+		var found = new List<Shape>();
+		int la = a.c.gameObject.layer;
+		foreach (var layer in byLayer)
+			if (!ignoredLayers.Contains(la < layer.Key ? (la, layer.Key) : (layer.Key, la)))
+				foreach (Shape b in layer.Value)
+					if (Pairs(a, b) && (a.center - b.center).magnitude <= a.Extent + b.Extent + reach + Slop) found.Add(b);
+		found.Sort((x, y) => x.index.CompareTo(y.index));
+		return found;
+	}
+
 	// one frame: bodies move in sub-steps, dynamic ones bounce off solid colliders, then contacts that began or ended are reported
 	internal static void Step() {
 		float dt = Engine.Step;
 		List<Shape> shapes = LiveShapes();
+		var byLayer = new Dictionary<int, List<Shape>>();
+		foreach (Shape s in shapes) {
+			if (!byLayer.TryGetValue(s.c.gameObject.layer, out var list)) byLayer[s.c.gameObject.layer] = list = new List<Shape>();
+			list.Add(s);
+		}
 		var movers = Engine.objects.Where(go => !go.asset && !go.destroyed && go.activeInHierarchy).SelectMany(go => go.components.OfType<Rigidbody2D>())
 			.Where(b => !b.destroyed && (!b.isKinematic || b.velocity.sqrMagnitude > 0f)).ToList();
+		Func<Rigidbody2D, float> travel = b => (b.velocity + (b.isKinematic ? Vector2.zero : gravity * b.gravityScale * dt)).magnitude * dt;
+		float reach = 0f;
+		foreach (Rigidbody2D b in movers) reach = Mathf.Max(reach, travel(b));
+		// each mover's shapes with what they may meet this frame; sub-steps as short as the fastest mover that may meet something needs
+		var near = movers.ToDictionary(b => b, b => shapes.Where(s => s.body == b).Select(a => (a, Partners(a, byLayer, 2f * reach))).ToList());
 		float longest = 0f;
 		foreach (Rigidbody2D b in movers)
-			longest = Mathf.Max(longest, (b.velocity + (b.isKinematic ? Vector2.zero : gravity * b.gravityScale * dt)).magnitude * dt);
+			if (near[b].Any(own => own.Item2.Count > 0)) longest = Mathf.Max(longest, travel(b));
 		int steps = Math.Max(1, (int)Math.Ceiling(longest / MaxMove));
 		float h = dt / steps;
 		var met = new Dictionary<(Collider2D, Collider2D), Vector2>();
@@ -220,28 +243,31 @@ public static class Physics2D {
 			foreach (Rigidbody2D body in movers) {
 				if (!body.isKinematic) body.velocity += gravity * body.gravityScale * h;
 				body.position += body.velocity * h;
-				var own = shapes.Where(s => s.body == body).ToList();
-				own.ForEach(s => s.Measure());
-				foreach (Shape a in own)
-					foreach (Shape b in shapes) {
-						if (!Pairs(a, b) || !Touch(a, b, out Vector2 n, out float depth, out Vector2 point)) continue;
+				var own = near[body];
+				own.ForEach(s => s.Item1.Measure());
+				foreach (var (a, partners) in own)
+					foreach (Shape b in partners) {
+						if (!Touch(a, b, out Vector2 n, out float depth, out Vector2 point)) continue;
 						var key = Key(a.c, b.c);
 						if (!met.ContainsKey(key)) met[key] = point;
 						if (body.isKinematic || a.c.isTrigger || b.c.isTrigger || depth <= 0f) continue;
 						body.position += n * depth;
 						float vn = Vector2.Dot(body.velocity, n);
 						if (vn < 0f) body.velocity -= n * (2f * vn);
-						own.ForEach(s => s.Measure());
+						own.ForEach(s => s.Item1.Measure());
 					}
 			}
 		var now = new HashSet<(Collider2D, Collider2D)>();
-		for (int i = 0; i < shapes.Count; i++)
-			for (int j = i + 1; j < shapes.Count; j++)
-				if (Pairs(shapes[i], shapes[j]) && Touch(shapes[i], shapes[j], out Vector2 n, out float depth, out Vector2 point)) {
-					var key = Key(shapes[i].c, shapes[j].c);
-					now.Add(key);
-					if (!met.ContainsKey(key)) met[key] = point;
-				}
+		var candidates = new SortedSet<(int, int)>();
+		foreach (Shape a in shapes)
+			if (a.body != null)
+				foreach (Shape b in Partners(a, byLayer, 0f)) candidates.Add(a.index < b.index ? (a.index, b.index) : (b.index, a.index));
+		foreach (var (i, j) in candidates)
+			if (Touch(shapes[i], shapes[j], out Vector2 n, out float depth, out Vector2 point)) {
+				var key = Key(shapes[i].c, shapes[j].c);
+				now.Add(key);
+				if (!met.ContainsKey(key)) met[key] = point;
+			}
 		var before = touching;
 		touching = now;
 		foreach (var pair in met)

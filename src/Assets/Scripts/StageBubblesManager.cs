@@ -496,7 +496,7 @@ public class StageBubblesManager : GameActionDelegate, MessangerGameMesageReceiv
 				}
 
 				int shotBubblesCount = 0;
-				foreach (var deadBubble in this.deadBubbles)
+				foreach (var deadBubble in floatingBubbles)
 				{
 					if (deadBubble.shotFromCanon)
 					{
@@ -505,8 +505,8 @@ public class StageBubblesManager : GameActionDelegate, MessangerGameMesageReceiv
 				}
 
 				var groupMsg = this.messenger.acquireResuseableMessage();
-				groupMsg.type = GameMessages.MessageTypeBubbleGroupDestroyed;
-				groupMsg.paramI1 = this.deadBubbles.Count;
+				groupMsg.type = GameMessages.MessageTypeBubbleFloatingGroupDestroyed;
+				groupMsg.paramI1 = floatingBubbles.Count;
 				groupMsg.paramI2 = shotBubblesCount;
 				groupMsg.paramF1 = floatingBubblesRect.x;
 				groupMsg.paramF2 = floatingBubblesRect.y;
