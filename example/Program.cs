@@ -14,7 +14,7 @@ static class Program
 		for (int i = 0; i + 1 < args.Length; i++)
 			if (args[i] == "--prefs") prefs = args[i + 1];
 		GameStart.Boot(prefs);
-		Engine.Run(1f);
+		Engine.Run(2f);
 		Console.WriteLine("started; type help for the commands");
 		string line;
 		while ((line = Console.ReadLine()) != null)
