@@ -118,6 +118,7 @@ static class Program
 		text.Append(new string(' ', depth * 2) + t.gameObject.name + " (" + p.x.ToString("0.00", CultureInfo.InvariantCulture) + ", " + p.y.ToString("0.00", CultureInfo.InvariantCulture) + ")");
 		SpriteRenderer sr = t.GetComponent<SpriteRenderer>();
 		if (sr != null && sr.sprite != null) text.Append(" sprite=" + sr.sprite.name);
+		if (sr != null && !sr.enabled) text.Append(" (hidden)");
 		TextMesh tm = t.GetComponent<TextMesh>();
 		if (tm != null && !string.IsNullOrEmpty(tm.text)) text.Append(" text=\"" + tm.text + "\"");
 		UnityEngine.UI.Text ut = t.GetComponent<UnityEngine.UI.Text>();
