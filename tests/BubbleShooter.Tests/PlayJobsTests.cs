@@ -9,7 +9,8 @@ using State = SceneNodeMainMenuNode.MenuState;
 
 // One test per play job of /work/shared/JOBS.md, through the start and the player's input, on the shipped levels:
 // PuzzleEnv1Level01 (20 shots; two colours of five), Level02, Level03 (three colours of six; its bottom row's third
-// bubble hangs on the second colour only), ArcadeLevel001. Colours are shuffled at load, so each level is seeded.
+// bubble hangs on the second colour only), ArcadeLevel001, ArcadeLevel002 (a bouncing-line powerup bubble under its third
+// row). Colours are shuffled at load, so each level is seeded.
 [Collection("Engine")]
 public class PlayJobsTests {
 	static readonly string prefs = Path.Combine(Path.GetTempPath(), "playtests.prefs");
@@ -232,6 +233,58 @@ public class PlayJobsTests {
 	}
 
 	[Fact]
+	public void J9_AShotThroughAPowerupBubbleStoresItAndTheHudStorageShowsIt() {
+		// ArcadeLevel002 (arcade level 1 played, so its carousel opens there) holds a bouncing line under its third row
+		bootToday();
+		database.levelsStats["ArcadeLevel001"].starsCollected = 1;
+		tap("ButtonArcade");
+		wait(1f);
+		UnityEngine.Random.InitState(1);
+		tap(0f, -1.2f);
+		wait(5f);
+		// it is still near the top of the screen: the crossbow aims through a point half-way
+		Bubble powerup = grid.gridBubbles.Single(b => b.Type == GameDefs.BubbleType.BubbleTypePowerupBouncingLine);
+		shoot(Vector3.Lerp(cannon.node.shootingBubbleAnchorNode.transform.position, powerup.node.transform.position, 0.5f));
+		Assert.DoesNotContain(powerup, grid.gridBubbles);
+		Assert.Contains("powerup_obtain", Engine.SoundsPlayed);
+		Assert.Equal(1, GameUtils.getPowerupNoFromPrefs(GameDefs.BubbleType.BubbleTypePowerupBouncingLine));
+
+		// the bubble flies into the HUD storage, which turns; the selector counts it
+		SceneNodePowerupStorageNode storage = find<SceneNodePowerupStorageNode>("PowerupStorage");
+		wait(1f);
+		Assert.True(powerup.node == null);
+		Assert.Equal("rotate", Engine.StateName(storage.animator));
+		tap("PowerupStorage");
+		Assert.Equal("1", find("Selector_powerup_bounce").transform.FindChild("Count").GetComponent<TextMesh>().text);
+	}
+
+	[Fact]
+	public void J9_DynamiteChosenInTheSelectorIsLoadedAndBlowsUpBubblesOfAnyColourWhereItLands() {
+		bootToday();
+		GameUtils.savePowerupNo(GameDefs.BubbleType.BubbleTypePowerupDynamite, 1);
+		tap("ButtonPuzzle");
+		tap("EnvironmentIconCastle");
+		wait(1f);
+		UnityEngine.Random.InitState(1);
+		tap(0f, 0.77f);
+		wait(3f);
+		tap("PowerupStorage");
+		tap("Selector_powerup_dynamite");
+		wait(0.5f);
+		Assert.Equal(GameDefs.BubbleType.BubbleTypeBaloonDynamite, cannon.shootingBubble.Type);
+		Assert.Equal(0, GameUtils.getPowerupNoFromPrefs(GameDefs.BubbleType.BubbleTypePowerupDynamite));
+
+		// under the bottom row of PuzzleEnv1Level01: it and the bubbles of both colours within two cells pop (+10 each)
+		GameDefs.BubbleType a = grid.bubbleAt(0, 3).Type, b2 = grid.bubbleAt(0, 8).Type;
+		shoot(grid.bubbleAt(1, 4).node.transform.position);
+		Assert.Equal(new[] { "0,3", "0,7", "0,8" }, grid.gridBubbles.Select(b => b.rowIdx + "," + b.columnIdx).OrderBy(s => s));
+		Assert.Equal(a, grid.bubbleAt(0, 3).Type);
+		Assert.Equal(b2, grid.bubbleAt(0, 7).Type);
+		Assert.Equal(80, master.score);
+		Assert.Contains("bomb", Engine.SoundsPlayed);
+	}
+
+	[Fact]
 	public void J10_ClearingTheStageShootsTheClipForTheBonusThenShowsStarsStampsAndSavesTheUnlocks() {
 		playPuzzle(1);
 		int cleared = clear();
@@ -270,6 +323,28 @@ public class PlayJobsTests {
 		ModulesGameLevelStats stats = database.levelsStats["PuzzleEnv1Level01"];
 		Assert.Equal(0, stats.starsCollected + stats.wins + stats.scoreBest);
 		Assert.False(database.levelsStats["PuzzleEnv1Level06"].unlocked);
+	}
+
+	[Fact]
+	public void J11_AnArcadeStageReachingTheBottomBarrierPopsItsRowsAndShowsTheFailedSummary() {
+		bootToday();
+		tap("ButtonArcade");
+		wait(1f);
+		UnityEngine.Random.InitState(1);
+		tap(0f, -1.2f);
+
+		// unshot, ArcadeLevel001's three rows fall to the barrier in about 95 s
+		for (int i = 0; i < 120 && !Engine.SoundsPlayed.Contains("env_castle_lost"); i++) {
+			wait(1f);
+		}
+		Assert.Contains("env_castle_lost", Engine.SoundsPlayed);
+		Assert.Empty(grid.gridBubbles);
+		waitForSummary();
+		Assert.True(menu.summaryTextFailedNode.enabled);
+		boot(prefs);
+		ModulesGameLevelStats stats = database.levelsStats["ArcadeLevel001"];
+		Assert.Equal(0, stats.starsCollected + stats.wins + stats.scoreBest);
+		Assert.False(database.levelsStats["ArcadeLevel006"].unlocked);
 	}
 
 	[Fact]
