@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -315,14 +316,7 @@ public class PlayJobsTests {
 		for (int i = 0; i < 20; i++) {
 			shoot(new Vector3(-3f, 4.5f));
 		}
-		Assert.Contains("env_castle_lost", Engine.SoundsPlayed);
-		waitForSummary();
-		Assert.True(menu.summaryTextFailedNode.enabled);
-		Assert.Contains("summary_whoosh", Engine.SoundsPlayed);
-		boot(prefs);
-		ModulesGameLevelStats stats = database.levelsStats["PuzzleEnv1Level01"];
-		Assert.Equal(0, stats.starsCollected + stats.wins + stats.scoreBest);
-		Assert.False(database.levelsStats["PuzzleEnv1Level06"].unlocked);
+		Assert.Contains("summary_whoosh", lostWithProgressUnchanged("PuzzleEnv1Level01", "PuzzleEnv1Level06"));
 	}
 
 	[Fact]
@@ -337,14 +331,22 @@ public class PlayJobsTests {
 		for (int i = 0; i < 120 && !Engine.SoundsPlayed.Contains("env_castle_lost"); i++) {
 			wait(1f);
 		}
-		Assert.Contains("env_castle_lost", Engine.SoundsPlayed);
 		Assert.Empty(grid.gridBubbles);
+		lostWithProgressUnchanged("ArcadeLevel001", "ArcadeLevel006");
+	}
+
+	// the lost sound, then the "failed" summary; after a restart the level has no stars, wins nor best score and the next
+	// locked level is still locked. Gives the sounds played before the restart.
+	List<string> lostWithProgressUnchanged(string level, string lockedLevel) {
+		Assert.Contains("env_castle_lost", Engine.SoundsPlayed);
 		waitForSummary();
 		Assert.True(menu.summaryTextFailedNode.enabled);
+		List<string> sounds = new List<string>(Engine.SoundsPlayed);
 		boot(prefs);
-		ModulesGameLevelStats stats = database.levelsStats["ArcadeLevel001"];
+		ModulesGameLevelStats stats = database.levelsStats[level];
 		Assert.Equal(0, stats.starsCollected + stats.wins + stats.scoreBest);
-		Assert.False(database.levelsStats["ArcadeLevel006"].unlocked);
+		Assert.False(database.levelsStats[lockedLevel].unlocked);
+		return sounds;
 	}
 
 	[Fact]
