@@ -41,9 +41,10 @@ public class PlayJobsTests {
 		}
 	}
 
-	// island 1's carousel opens on its lowest unplayed level; a tap on its centre starts it
-	static void playPuzzle(int seed, int first = 1) {
+	// island 1's carousel opens on its lowest unplayed level; a tap on its centre starts it (setup runs after the boot)
+	static void playPuzzle(int seed, int first = 1, Action setup = null) {
 		bootToday(first);
+		setup?.Invoke();
 		tap("ButtonPuzzle");
 		tap("EnvironmentIconCastle");
 		wait(1f);
@@ -137,14 +138,7 @@ public class PlayJobsTests {
 
 	[Fact]
 	public void J6_DragTurnsTheCrossbowWithinSixtyDegreesAndShowsTheTargetLineCutAtTheWallOrReflected() {
-		bootToday();
-		PlayerPrefs.SetInt(GameUtils.getNameForPowerup(GameDefs.BubbleType.BubbleTypePowerupBouncingLine), 1);
-		tap("ButtonPuzzle");
-		tap("EnvironmentIconCastle");
-		wait(1f);
-		UnityEngine.Random.InitState(1);
-		tap(0f, 0.77f);
-		wait(3f);
+		playPuzzle(1, 1, () => PlayerPrefs.SetInt(GameUtils.getNameForPowerup(GameDefs.BubbleType.BubbleTypePowerupBouncingLine), 1));
 		SceneNodeCrossbowNode crossbow = cannon.node;
 		Assert.Equal(0, dots(crossbow.targetLineNode));
 
@@ -261,14 +255,7 @@ public class PlayJobsTests {
 
 	[Fact]
 	public void J9_DynamiteChosenInTheSelectorIsLoadedAndBlowsUpBubblesOfAnyColourWhereItLands() {
-		bootToday();
-		GameUtils.savePowerupNo(GameDefs.BubbleType.BubbleTypePowerupDynamite, 1);
-		tap("ButtonPuzzle");
-		tap("EnvironmentIconCastle");
-		wait(1f);
-		UnityEngine.Random.InitState(1);
-		tap(0f, 0.77f);
-		wait(3f);
+		playPuzzle(1, 1, () => GameUtils.savePowerupNo(GameDefs.BubbleType.BubbleTypePowerupDynamite, 1));
 		tap("PowerupStorage");
 		tap("Selector_powerup_dynamite");
 		wait(0.5f);
