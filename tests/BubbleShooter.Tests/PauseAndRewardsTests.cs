@@ -146,22 +146,24 @@ public class PauseAndRewardsTests {
 
 	[Fact]
 	public void J15_DailyRewardOnResumeByDaysInARowOkAddsCancelDismissesOnceADay() {
-		// day 5 in a row: bouncing line and rainbow, shown when the main menu's intro ends
-		string file = rewardState("automatic", yesterday, 4);
+		// after a gap of days it is the first day again: the single pause powerup, shown when the main menu's intro ends
+		string file = rewardState("automatic", DateTime.Now.AddDays(-3).ToString("yyyy-MM-dd"), 5);
 		boot(file);
 		wait(0.5f);
 		Assert.Equal("showRewardNotification", pauseMenuState);
-		Assert.Equal("Your daily rewards:", find<TextMesh>("Text").text);
+		Assert.Equal("Your daily reward:", find<TextMesh>("Text").text);
 		tap("ButtonRewardOk");
-		Assert.Equal(1, powerups(Type.BubbleTypePowerupBouncingLine));
-		Assert.Equal(1, powerups(Type.BubbleTypePowerupRainbowBubble));
+		Assert.Equal(1, powerups(Type.BubbleTypePowerupPause));
+		Assert.Equal(0, powerups(Type.BubbleTypePowerupBouncingLine));
+		Assert.Equal(0, PlayerPrefs.GetInt("RewardsSystemContVisit"));
 
-		// resumed the same day: nothing; the next day: day 6, the choice of all five; cancel dismisses it
+		// resumed the same day: nothing; on the seventh day in a row: the choice of all five; cancel dismisses it
 		Engine.ApplicationPause(true);
 		Engine.ApplicationPause(false);
 		wait(1f);
 		Assert.Equal("hideRewardNotification", pauseMenuState);
 		PlayerPrefs.SetString("RewardsSystemLastVisit", yesterday);
+		PlayerPrefs.SetInt("RewardsSystemContVisit", 5);
 		Engine.ApplicationPause(true);
 		Engine.ApplicationPause(false);
 		wait(1f);
@@ -169,7 +171,7 @@ public class PauseAndRewardsTests {
 		Assert.Equal("Choose your daily reward:", find<TextMesh>("Text").text);
 		tap("ButtonRewardCancel");
 		Assert.Equal("hideRewardNotification", pauseMenuState);
-		Assert.Equal(1, powerups(Type.BubbleTypePowerupBouncingLine));
+		Assert.Equal(1, powerups(Type.BubbleTypePowerupPause));
 		Assert.Equal(0, PlayerPrefs.GetInt("RewardsSystemContVisit"));
 
 		// the slot machine: stopped at 108 degrees (past the bouncing line's 72), it turns on round to 72: the bouncing line

@@ -9,7 +9,7 @@ using static Player;
 using State = SceneNodeMainMenuNode.MenuState;
 
 // One test per play job of /work/shared/JOBS.md, through the start and the player's input, on the shipped levels:
-// PuzzleEnv1Level01 (20 shots; two colours of five), Level02, Level03 (three colours of six; its bottom row's third
+// PuzzleEnv1Level01 (20 shots; two colours of five; PuzzleEnv2Level01 of the Woods is laid out alike), Level02, Level03 (three colours of six; its bottom row's third
 // bubble hangs on the second colour only), ArcadeLevel001, ArcadeLevel002 (a bouncing-line powerup bubble under its third
 // row). Colours are shuffled at load, so each level is seeded.
 [Collection("Engine")]
@@ -134,6 +134,19 @@ public class PlayJobsTests {
 		Assert.Equal("Bubble_Load", Engine.StateName(cannon.shootingBubble.node.animator));
 		Assert.Equal(cannon.node.shootingBubbleAnchorNode.transform.position, cannon.shootingBubble.node.transform.position);
 		Assert.Equal(cannon.node.nextShootingBubbleAnchorNode.transform.position, cannon.nextShootingBubble.node.transform.position);
+
+		// island 2 unlocked as the game does it after enough stars: Woods level 1 plays in the Woods scene
+		bootToday();
+		database.StarsAccountPuzzle = 42;
+		database.levelsStats["PuzzleEnv2Level01"].unlocked = true;
+		tap("ButtonPuzzle");
+		tap("EnvironmentIconWoods");
+		wait(1f);
+		tap(0f, 0.77f);
+		wait(3f);
+		Assert.NotNull(find("GameSceneWoods(Clone)"));
+		Assert.Contains("env_forest_start", Engine.SoundsPlayed);
+		Assert.Equal(10, grid.gridBubbles.Count);
 	}
 
 	[Fact]

@@ -33,7 +33,9 @@ public class RewardsSystemTests : ModulesRewardSystemProtocol {
 	}
 
 	[Fact]
-	public void GapOfDaysStartsAgain() {
-		Assert.Equal(1, visitAfter(3));
+	public void FirstVisitAndGapOfDaysCountFromZero() {
+		rewards.checkStatus(this);
+		Assert.Equal(0, contVisit);
+		Assert.Equal(0, visitAfter(3));
 	}
 }

@@ -18,9 +18,9 @@ public class ModulesRewardsSystem {
 		Retention = PlayerPrefs.GetString(RetentionKey);
 	}
 
-	// contVisit: the days visited in a row counting today, -1 when today was saved already
+	// contVisit: the days visited in a row before today (0 on a first visit or after a gap), -1 when today was saved already
 	public void checkStatus(ModulesRewardSystemProtocol target) {
-		int contVisit = 1;
+		int contVisit = 0;
 		if (PlayerPrefs.HasKey(LastVisitKey)) {
 			System.DateTime lastVisit = System.DateTime.ParseExact(PlayerPrefs.GetString(LastVisitKey), DateFormat, System.Globalization.CultureInfo.InvariantCulture);
 			int days = (System.DateTime.Now.Date - lastVisit).Days;
