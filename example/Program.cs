@@ -51,6 +51,7 @@ static class Program
 					Collider2D c = o.GetComponent<Collider2D>();
 					point = c != null ? c.bounds.center : o.transform.position;
 				}
+				if (!onScreen(point)) return "off screen: " + point.x.ToString("0.00", CultureInfo.InvariantCulture) + " " + point.y.ToString("0.00", CultureInfo.InvariantCulture);
 				Vector3 s = Engine.WorldToScreen(point);
 				Engine.SetMouse(s, true);
 				Engine.Frame();
@@ -58,6 +59,7 @@ static class Program
 				Engine.Run(0.5f);
 				return "tapped " + point.x.ToString("0.00", CultureInfo.InvariantCulture) + " " + point.y.ToString("0.00", CultureInfo.InvariantCulture);
 			case "drag":
+				if (!onScreen(new Vector3(f(w[1]), f(w[2]))) || !onScreen(new Vector3(f(w[3]), f(w[4])))) return "off screen";
 				Vector3 a = Engine.WorldToScreen(new Vector3(f(w[1]), f(w[2]))), b = Engine.WorldToScreen(new Vector3(f(w[3]), f(w[4])));
 				Engine.SetMouse(a, true);
 				Engine.Frame();
@@ -87,6 +89,13 @@ static class Program
 			default:
 				return "commands: tap NAME | tap X Y | drag X1 Y1 X2 Y2 | key escape | wait SECONDS | pause | resume | dump [NAME] | quit";
 		}
+	}
+
+	// a point a finger can touch: on the 7.68 x 10.24 screen
+	static bool onScreen(Vector3 world)
+	{
+		Vector3 s = Engine.WorldToScreen(world);
+		return s.x >= 0 && s.x <= Screen.width && s.y >= 0 && s.y <= Screen.height;
 	}
 
 	static GameObject find(string name)

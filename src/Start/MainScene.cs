@@ -1,6 +1,6 @@
 // The main scene: singletons (touch, sound, sprites, texts, web view bindings, FPS), the background, the main menu with its
 // islands, carousels, summary and buttons, the pause menu and the game scene controller. Layout on the 7.68 x 10.24 screen
-// (rows): y 4.7 back and stars; 3.6 islands; 2.4 puzzle/arcade; 0.3..1.5 and -1.7..-0.1 the carousels' items; -2.2
+// (rows): y 4.7 back and stars; 3.6 islands; 2.4 puzzle/arcade; 0.3..1.5 the items of the carousel on screen; -2.2
 // help/about buttons; -3.2 summary buttons; -4 level statistics; -4.7 sound/more games/help/about. The pause menu's
 // panels wait off screen to the right (x 8, 16, 24, 32), where a slide-in starts (PauseMenuAnimationCurves moves them).
 using UnityEngine;
@@ -60,8 +60,10 @@ public static partial class GameStart
 
 		GameObject menu = node("MainMenu", null, 0, 0);
 		SceneNodeMainMenuNode m = menu.AddComponent<SceneNodeMainMenuNode>();
-		// the intro ends with the daily reward check; the puzzle and arcade step-ins show their stars counters
-		animator(menu, "MainMenu_Idle", "MainMenu_Idle", "checkReward", "puzzleStepIn", "setupPuzzleStarsCounter", "arcadeStepIn", "setupArcadeStarsCounter");
+		// the intro ends with the daily reward check; the puzzle and arcade step-ins, and the summary's step-outs back to them,
+		// show their stars counters
+		animator(menu, "MainMenu_Idle", "MainMenu_Idle", "checkReward", "puzzleStepIn", "setupPuzzleStarsCounter", "arcadeStepIn", "setupArcadeStarsCounter",
+			"MainMenu_SummaryStepOut", "setupPuzzleStarsCounter", "MainMenu_SummaryStepOutArcade", "setupArcadeStarsCounter");
 		GameObject back = node("BackKeyHandler", null, 0, 0);
 		BackKeycodeHandler backKey = back.AddComponent<BackKeycodeHandler>();
 		backKey.gameObject = menu;
@@ -102,8 +104,8 @@ public static partial class GameStart
 		}
 
 		// mode buttons and the arcade island
-		button("ButtonPuzzle", menu, -2.4f, 2.4f, menu, "onSelectPuzzle", 2f, 0.8f);
-		button("ButtonArcade", menu, 0, 2.4f, menu, "onSelectArcade", 2f, 0.8f);
+		GameObject puzzleButton = button("ButtonPuzzle", menu, -2.4f, 2.4f, menu, "onSelectPuzzle", 2f, 0.8f).gameObject;
+		GameObject arcadeButton = button("ButtonArcade", menu, 0, 2.4f, menu, "onSelectArcade", 2f, 0.8f).gameObject;
 		ControlSpriteButton arcadeIcon = button("EnvironmentIconArcade", menu, 2.4f, 2.4f, menu, "onSelectArcadeIconNode", 2f, 0.8f);
 		arcadeIcon.gameObject.AddComponent<SceneNodeEnvironmentArcadeIconNode>().controlNode = arcadeIcon;
 		arcadeIcon.gameObject.AddComponent<SpriteSortingLayerUpdater>().origninalSortingLayerName = "Menu1";
@@ -112,7 +114,7 @@ public static partial class GameStart
 
 		// level carousels
 		m.puzzleLevelSelectionCarouselFrontNode = carousel("PuzzleLevelSelectionCarousel", menu, 1.85f, -1f);
-		m.arcadeLevelSelectionCarouselFrontNode = carousel("ArcadeLevelSelectionCarousel", menu, 0.4f, -1.4f);
+		m.arcadeLevelSelectionCarouselFrontNode = carousel("ArcadeLevelSelectionCarousel", menu, 1.85f, -1f);
 
 		// level statistics and loading stripe
 		GameObject statistics = node("LevelStatistics", menu, 0, -4f);
@@ -145,6 +147,14 @@ public static partial class GameStart
 			}
 		}
 		curves.panels = panels.ToArray();
+		curves.carousels = new GameObject[] { m.puzzleLevelSelectionCarouselFrontNode, m.arcadeLevelSelectionCarouselFrontNode };
+		curves.screens = new Dictionary<string, GameObject[]> {
+			{ "Main", new GameObject[] { puzzleButton, arcadeButton } },
+			{ "Islands", new GameObject[] { m.environmentIconNodes[0], m.environmentIconNodes[1], m.environmentIconNodes[2], m.environmentIconNodes[3], m.puzzleHeaderParent } },
+			{ "Arcade", new GameObject[] { m.environmentArcadeIconNode, m.arcadeHeaderParent, m.arcadeLevelSelectionCarouselFrontNode } } };
+		for (int i = 0; i < 4; i++) {
+			curves.screens["Environment" + (i + 1)] = new GameObject[] { m.environmentIconNodes[i], m.environmentHeaderParents[i], m.puzzleLevelSelectionCarouselFrontNode };
+		}
 
 		// pause menu and the game scene controller
 		GameObject controller = node("SceneControllerGameSceneController", null, 0, 0);
@@ -159,18 +169,21 @@ public static partial class GameStart
 		enabler.PauseMenu = pause;
 	}
 
-	// the island of an environment icon: idles, now and then a random animation (animation event "playAnim" at each idle's end)
+	// the island of an environment icon: idles in a loop, now and then a random animation that goes back to idle
+	// (animation event "playAnim" at each idle's end)
 	static void island(GameObject icon)
 	{
 		GameObject o = node("Island", icon, 0, 0);
 		o.AddComponent<SpriteRenderer>();
 		SceneNodeEnvironmentIslandNode island = o.AddComponent<SceneNodeEnvironmentIslandNode>();
+		Animator a = animator(o, "Island_Idle", "Island_Idle", "playAnim");
+		Engine.AddStateTransition(a, "Island_Idle", "Island_Idle");
 		island.animations = new AnimationClip[3];
 		for (int i = 0; i < 3; i++) {
 			island.animations[i] = new AnimationClip();
 			island.animations[i].name = "Island_Anim" + (i + 1);
+			Engine.AddStateTransition(a, island.animations[i].name, "Island_Idle");
 		}
-		animator(o, "Island_Idle", "Island_Idle", "playAnim");
 	}
 
 	// a level carousel drawn at 0.7 scale; its items lie below its centre, where its pan area is

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): Animator without controller data; a state is a name whose normalizedTime runs over Engine.ClipLength.
+// Stand-in for the Unity engine (UnityEngine): Animator whose only controller data are Engine.AddStateTransition's; a state is a name whose normalizedTime runs over Engine.ClipLength.
 using System.Collections.Generic;
 
 namespace UnityEngine {

@@ -19,6 +19,7 @@ public static class Engine {
 	static readonly Dictionary<string, Func<GameObject>> prefabs = new Dictionary<string, Func<GameObject>>();
 	internal static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
 	static readonly Dictionary<(object, string), List<(string, object)>> animationEvents = new Dictionary<(object, string), List<(string, object)>>();
+	static readonly Dictionary<(object, string), string> nextStates = new Dictionary<(object, string), string>();
 	static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 	internal static string resourcesFolder;
 	static int deferDepth;
@@ -42,7 +43,7 @@ public static class Engine {
 			go.destroyed = true;
 			foreach (Component c in go.components) c.destroyed = true;
 		}
-		objects.Clear(); destroyQueue.Clear(); scenes.Clear(); prefabs.Clear(); assets.Clear(); animationEvents.Clear();
+		objects.Clear(); destroyQueue.Clear(); scenes.Clear(); prefabs.Clear(); assets.Clear(); animationEvents.Clear(); nextStates.Clear();
 		Engine.resourcesFolder = resourcesFolder ?? Path.Combine(AppContext.BaseDirectory, "Resources");
 		deferDepth = 0; prefabMode = inFrame = false; pendingLevel = null;
 		time = 0f; mouse = Vector3.zero; pressed = down = up = pressedNext = false; keys.Clear(); keysNext.Clear();
@@ -57,6 +58,8 @@ public static class Engine {
 		if (!animationEvents.TryGetValue((animator.key, state), out var list)) animationEvents[(animator.key, state)] = list = new List<(string, object)>();
 		list.Add((method, argument));
 	}
+	// the little controller data the stand-in's Animator holds: at its end a state goes on to next (to itself: it loops)
+	public static void AddStateTransition(Animator animator, string state, string next) { nextStates[(animator.key, state)] = next; }
 
 	public static void Frame() {
 		inFrame = true;
@@ -138,8 +141,10 @@ public static class Engine {
 	}
 
 	internal static void AnimationEnded(Animator animator) {
-		if (animationEvents.TryGetValue((animator.key, animator.state), out var list))
+		string state = animator.state;
+		if (animationEvents.TryGetValue((animator.key, state), out var list))
 			foreach (var e in list.ToArray()) animator.gameObject.SendMessage(e.Item1, e.Item2);
+		if (animator.state == state && nextStates.TryGetValue((animator.key, state), out string next)) animator.Play(next);
 	}
 
 	internal static void DestroyNow(Object o, bool immediate) {

@@ -6,7 +6,7 @@ using static Player;
 using State = SceneNodeMainMenuNode.MenuState;
 
 // One test per menu job of /work/shared/JOBS.md, through the start and the player's input. Resources: puzzle levels 1-3
-// of island 1 and arcade levels 1-2 have files; the other levels show a padlock.
+// of island 1, level 1 of islands 2-4 and arcade levels 1-2 have files; the other levels show a padlock.
 [Collection("Engine")]
 public class MenuJobsTests {
 	SceneNodeMainMenuNode menu { get { return find<SceneNodeMainMenuNode>("MainMenu"); } }
@@ -118,6 +118,19 @@ public class MenuJobsTests {
 		wait(1f);
 		Assert.Contains("button_pressed", Engine.SoundsPlayed);
 		Assert.Equal(State.Level, menu.menuState);
+
+		// each screen holds its own carousel: none on the main menu; the arcade one (centred on level 2) on the arcade screen
+		boot();
+		database.levelsStats["ArcadeLevel001"].starsCollected = 1;
+		tap(0f, 0.77f);
+		Assert.Equal(State.None, menu.menuState);
+		Assert.Null(find("EnvironmentIconCastle"));
+		tap("ButtonArcade");
+		wait(1f);
+		tap(0f, 0.77f);
+		wait(3f);
+		Assert.Equal(State.Game, menu.menuState);
+		Assert.Contains("ArcadeLevel002", menu.scene.levelFileName);
 	}
 
 	[Fact]
@@ -183,8 +196,10 @@ public class MenuJobsTests {
 	}
 
 	[Fact]
-	public void J21_SceneHelpersShowFpsMoveCloudsPaintTheSkyAndLocalizeSprites() {
-		boot();
+	public void J21_SceneHelpersShowFpsMoveCloudsPaintTheSkyAnimateIslandsAndLocalizeSprites() {
+		GameStart.Boot(null);
+		Random.InitState(2);
+		wait(1f);
 		Assert.Contains(Engine.GUILabels, label => label.EndsWith(" fps)"));
 		float x = find("Clouds1").transform.position.x;
 		wait(1f);
@@ -193,6 +208,16 @@ public class MenuJobsTests {
 		Assert.Contains(menu.summaryLeftStampNode.sprite, SpriteTextureCache.Instance.MenuText);
 		tap("ButtonMoreGames");
 		Assert.Empty(Engine.OpenedURLs);
+
+		// an island idles in a loop, now and then plays one of its animations and goes back to idle
+		tap("ButtonPuzzle");
+		Animator island = find("EnvironmentIconCastle").transform.FindChild("Island").GetComponent<Animator>();
+		for (int i = 0; i < 40 && Engine.StateName(island) == "Island_Idle"; i++) {
+			wait(0.5f);
+		}
+		Assert.StartsWith("Island_Anim", Engine.StateName(island));
+		wait(0.5f);
+		Assert.Equal("Island_Idle", Engine.StateName(island));
 	}
 
 	class Swipes : MonoBehaviour {

@@ -248,7 +248,7 @@ public class PlayJobsTests {
 		tap("ButtonArcade");
 		wait(1f);
 		UnityEngine.Random.InitState(1);
-		tap(0f, -1.2f);
+		tap(0f, 0.77f);
 		wait(5f);
 		// it is still near the top of the screen: the crossbow aims through a point half-way
 		Bubble powerup = grid.gridBubbles.Single(b => b.Type == GameDefs.BubbleType.BubbleTypePowerupBouncingLine);
@@ -325,7 +325,7 @@ public class PlayJobsTests {
 		tap("ButtonArcade");
 		wait(1f);
 		UnityEngine.Random.InitState(1);
-		tap(0f, -1.2f);
+		tap(0f, 0.77f);
 
 		// unshot, ArcadeLevel001's three rows fall to the barrier in about 95 s
 		for (int i = 0; i < 120 && !Engine.SoundsPlayed.Contains("env_castle_lost"); i++) {
@@ -376,6 +376,8 @@ public class PlayJobsTests {
 		tap("ButtonSummaryOk");
 		wait(1f);
 		Assert.Equal(State.Level, menu.menuState);
+		Assert.NotEqual(0, database.StarsAccountPuzzle);
+		Assert.Equal(database.StarsAccountPuzzle + "/300", text(menu.starsCounterNode.text));
 		ModulesCarouselMenu carousel = menu.puzzleLevelSelectionCarouselFrontNode.GetComponent<ModulesCarouselMenu>();
 		Assert.Equal(2, carousel.CurrentItemIndex);
 		Assert.True(carousel.DataSource.carouselMenuNodeForItemAtIndex(carousel, 2).GetComponent<SceneNodeLevelIconNode>().star1Node.activeSelf);
@@ -387,7 +389,7 @@ public class PlayJobsTests {
 		tap("ButtonArcade");
 		wait(1f);
 		UnityEngine.Random.InitState(1);
-		tap(0f, -1.2f);
+		tap(0f, 0.77f);
 		wait(5f);
 		Assert.True(master.stage.bubblesManager.stageFallEnabled);
 		Assert.False(master.sceneNode.bubbleCounterNode.transform.FindChild("icon").GetComponent<SpriteRenderer>().enabled);

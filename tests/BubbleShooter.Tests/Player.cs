@@ -31,8 +31,15 @@ public static class Player {
 		tap(new Vector3(x, y));
 	}
 
+	// a point a finger can touch: on the 7.68 x 10.24 screen; the player gives no other
+	static Vector3 onScreen(Vector3 world) {
+		Vector3 s = Engine.WorldToScreen(world);
+		Assert.True(s.x >= 0 && s.x <= Screen.width && s.y >= 0 && s.y <= Screen.height, "off screen: " + world);
+		return s;
+	}
+
 	static void tap(Vector3 point) {
-		Vector3 s = Engine.WorldToScreen(point);
+		Vector3 s = onScreen(point);
 		Engine.SetMouse(s, true);
 		Engine.Frame();
 		Engine.SetMouse(s, false);
@@ -41,7 +48,7 @@ public static class Player {
 
 	// press, 10 moves of one frame each, release
 	public static void drag(float x1, float y1, float x2, float y2) {
-		Vector3 a = Engine.WorldToScreen(new Vector3(x1, y1)), b = Engine.WorldToScreen(new Vector3(x2, y2));
+		Vector3 a = onScreen(new Vector3(x1, y1)), b = onScreen(new Vector3(x2, y2));
 		Engine.SetMouse(a, true);
 		Engine.Frame();
 		for (int i = 1; i <= 10; i++) {
