@@ -51,16 +51,16 @@ static class Program
 					Collider2D c = o.GetComponent<Collider2D>();
 					point = c != null ? c.bounds.center : o.transform.position;
 				}
-				if (!onScreen(point)) return "off screen: " + point.x.ToString("0.00", CultureInfo.InvariantCulture) + " " + point.y.ToString("0.00", CultureInfo.InvariantCulture);
 				Vector3 s = Engine.WorldToScreen(point);
+				if (!onScreen(s)) return "off screen: " + point.x.ToString("0.00", CultureInfo.InvariantCulture) + " " + point.y.ToString("0.00", CultureInfo.InvariantCulture);
 				Engine.SetMouse(s, true);
 				Engine.Frame();
 				Engine.SetMouse(s, false);
 				Engine.Run(0.5f);
 				return "tapped " + point.x.ToString("0.00", CultureInfo.InvariantCulture) + " " + point.y.ToString("0.00", CultureInfo.InvariantCulture);
 			case "drag":
-				if (!onScreen(new Vector3(f(w[1]), f(w[2]))) || !onScreen(new Vector3(f(w[3]), f(w[4])))) return "off screen";
 				Vector3 a = Engine.WorldToScreen(new Vector3(f(w[1]), f(w[2]))), b = Engine.WorldToScreen(new Vector3(f(w[3]), f(w[4])));
+				if (!onScreen(a) || !onScreen(b)) return "off screen";
 				Engine.SetMouse(a, true);
 				Engine.Frame();
 				for (int i = 1; i <= 10; i++)
@@ -91,10 +91,9 @@ static class Program
 		}
 	}
 
-	// a point a finger can touch: on the 7.68 x 10.24 screen
-	static bool onScreen(Vector3 world)
+	// a screen point a finger can touch: on the 7.68 x 10.24 units (768 x 1024 pixels) of the screen
+	static bool onScreen(Vector3 s)
 	{
-		Vector3 s = Engine.WorldToScreen(world);
 		return s.x >= 0 && s.x <= Screen.width && s.y >= 0 && s.y <= Screen.height;
 	}
 
