@@ -5,7 +5,7 @@ using Xunit;
 using static Player;
 using State = SceneNodeMainMenuNode.MenuState;
 
-// One test per menu job of /work/shared/JOBS.md, through the start and the player's input. Resources: puzzle levels 1-3
+// One test per menu job (J1-J4, J16-J18, J21, J22), through the start and the player's input. Resources: puzzle levels 1-3
 // of island 1, level 1 of islands 2-4 and arcade levels 1-2 have files; the other levels show a padlock.
 [Collection("Engine")]
 public class MenuJobsTests {

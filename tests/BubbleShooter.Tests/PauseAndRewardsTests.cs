@@ -6,7 +6,7 @@ using Xunit;
 using static Player;
 using Type = GameDefs.BubbleType;
 
-// The pause menu, powerups, daily rewards, rate prompt and saved state (J9, J13, J15, J19, J20 of /work/shared/JOBS.md),
+// The pause menu, powerups, daily rewards, rate prompt and saved state (J9, J13, J15, J19, J20),
 // through the start and the player's input. A fresh boot shows the first day's reward; the tests set the reward state
 // through the PlayerPrefs keys of ModulesRewardsSystem where they need another.
 [Collection("Engine")]

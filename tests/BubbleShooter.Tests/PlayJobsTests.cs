@@ -8,7 +8,7 @@ using Xunit;
 using static Player;
 using State = SceneNodeMainMenuNode.MenuState;
 
-// One test per play job of /work/shared/JOBS.md, through the start and the player's input, on the shipped levels:
+// One test per play job (J5-J12, J14), through the start and the player's input, on the shipped levels:
 // PuzzleEnv1Level01 (20 shots; two colours of five; PuzzleEnv2Level01 of the Woods is laid out alike), Level02, Level03
 // (three colours of six; its bottom row's third bubble hangs on the second colour only), ArcadeLevel001, ArcadeLevel002
 // (a bouncing-line powerup bubble under its third row). Colours are shuffled at load, so each level is seeded.
