@@ -29,7 +29,7 @@ public class MainMenuAnimationCurves : MonoBehaviour {
 			bool onScreen = !screens.Values.Any(parts => parts.Contains(panel)) || (screens[screen].Contains(panel) && !(summaryStepIn && carousels.Contains(panel)));
 			show(panel, state != "MainMenu_Clear" && onScreen);
 		}
-		show(summary, state.StartsWith("MainMenu_SummaryStepIn"));
+		show(summary, summaryStepIn);
 		SceneNodeMainMenuNode menu = GetComponent<SceneNodeMainMenuNode>();
 		GameObject[] shownInSteps = { menu.starsNodes[0], menu.starsNodes[1], menu.starsNodes[2], menu.summaryLeftStampNode.gameObject, menu.summaryRightStampNode.gameObject };
 		for (int i = 0; i < shownInSteps.Length; i++) {

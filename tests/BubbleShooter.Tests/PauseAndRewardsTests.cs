@@ -136,12 +136,25 @@ public class PauseAndRewardsTests {
 		Assert.False(game.paused);
 		Assert.Equal("20", find("BubbleCounter").transform.FindChild("text").GetComponent<TextMesh>().text);
 
+		// back to the menu: the menu hears of it once
+		Cancels cancels = new Cancels { menu = scene.target };
+		scene.target = cancels;
 		tap("ButtonPause");
 		wait(0.5f);
 		tap("ButtonMenu");
 		wait(1f);
 		Assert.Null(find("GameSceneCastle(Clone)"));
 		Assert.Equal(SceneNodeMainMenuNode.MenuState.Level, find<SceneNodeMainMenuNode>("MainMenu").menuState);
+		Assert.Equal(1, cancels.count);
+	}
+
+	// hands the game's news on to the menu, counting the cancels
+	class Cancels : GameDelegate {
+		public GameDelegate menu;
+		public int count;
+		public void gameDidFinishWithResult(Game game, GameDefs.GameResult gameResult, int score, int scoreAux, int bubblesUsed, int totalTimeInseconds, string[] log) { menu.gameDidFinishWithResult(game, gameResult, score, scoreAux, bubblesUsed, totalTimeInseconds, log); }
+		public void gameDidCancel(Game game) { count++; menu.gameDidCancel(game); }
+		public void gameDidRestart(Game game) { menu.gameDidRestart(game); }
 	}
 
 	[Fact]
@@ -186,6 +199,7 @@ public class PauseAndRewardsTests {
 		Assert.Equal("rot_72", Engine.StateName(find<Animator>("PowerupList")));
 		Assert.Equal("Your reward:", find<TextMesh>("RewardText").text);
 		tap("ButtonSlotOk");
+		Assert.Equal("hideRewardNotificationSlotMachine", pauseMenuState);
 		Assert.Equal(1, powerups(Type.BubbleTypePowerupBouncingLine));
 		Assert.Equal(24f, find("RewardSlotMachine").transform.position.x);
 		File.Delete(file);

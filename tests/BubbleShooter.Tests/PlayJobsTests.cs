@@ -179,11 +179,27 @@ public class PlayJobsTests {
 		hold(-2f, -2f);
 		Assert.InRange(dots(crossbow.auxTargetLineNode), 1, 16);
 		Assert.Equal(-3.8f, crossbow.auxTargetLineNode.transform.position.x, 1);
+
+		// on a screen of another aspect ratio the line reaches its farthest dot, scaled
+		GameObject scaledLine = new GameObject("ScaledLine");
+		scaledLine.SetActive(false);
+		scaledLine.AddComponent<Animator>();
+		SceneNodeTargetLineNode scaled = scaledLine.AddComponent<SceneNodeTargetLineNode>();
+		scaled.aspectRatioChange = 2f;
+		for (int i = 1; i <= 2; i++) {
+			Transform dot = new GameObject("Dot").transform;
+			dot.parent = scaledLine.transform;
+			dot.localPosition = new Vector3(0f, i * 0.45f);
+			dot.gameObject.AddComponent<SpriteRenderer>();
+		}
+		scaledLine.SetActive(true);
+		wait(0.1f);
+		Assert.Equal(1.8f, scaled.maxLineLength, 3);
 	}
 
 	[Fact]
 	public void J7_ShotsBounceOffWallsAttachPopGroupsAndDropFloatingBubbles() {
-		playPuzzle(1, 3);
+		playPuzzle(2, 3);
 		Assert.Equal(18, grid.gridBubbles.Count);
 		Bubble hanging = grid.bubbleAt(2, 4);
 		GameDefs.BubbleType middle = grid.bubbleAt(2, 3).Type;

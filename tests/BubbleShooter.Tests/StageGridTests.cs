@@ -89,4 +89,15 @@ public class StageGridTests {
 		put(Red, 0, 5);
 		Assert.False(grid.boring());
 	}
+
+	[Fact]
+	public void LastRowOfAnEmptiedGridHasNoBubble() {
+		Bubble top = put(Red, 0, 0), below = put(Green, 1, 0);
+		Assert.Equal(below, grid.anyBubbleInLastRow());
+
+		grid.unsetBubble(below);
+		grid.unsetBubble(top);
+
+		Assert.Null(grid.anyBubbleInLastRow());
+	}
 }

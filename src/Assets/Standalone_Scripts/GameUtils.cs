@@ -418,6 +418,9 @@ public class GameUtils
 
 	// returns union of two rects
 	public static Rect rectUnion(Rect rect1, Rect rect2) {
+		if (rect1.width == 0 && rect1.height == 0) {
+			return rect2;
+		}
 		float minX = Mathf.Min(rect1.x, rect2.x);
 		float minY = Mathf.Min(rect1.y, rect2.y);
 		
@@ -435,7 +438,7 @@ public class GameUtils
 
 	public static void shuffleArrayI(int[] array) {
 		for (int i = 0; i < array.Length; ++i) {
-			int swapIdx = UnityEngine.Random.Range(0, array.Length);
+			int swapIdx = UnityEngine.Random.Range(i, array.Length);
 			swapArrayElementsI(i, swapIdx, array);
 		}
 	}

@@ -4,7 +4,7 @@ public class Km
 {
 	#region Vector3
 
-	public static float vec3Normalize(Vector3 v)
+	public static float vec3Normalize(ref Vector3 v)
 	{
 		const float fepsilon = 1.192092896e-07f;
 
@@ -31,6 +31,7 @@ public class Km
 		float tmp = res.x;
 		res.x = tmp * cosinus - res.y * sinus + pivot.x;
 		res.y = tmp * sinus + res.y * cosinus + pivot.y;
+		res.z += pivot.z;
 		return res;
 	}
 
@@ -53,7 +54,7 @@ public class Km
 
     public static float vec3Dot(Vector3 v1, Vector3 v2)
 	{
-		return (v1.x * v2.x + v1.y * v2.y);
+		return (v1.x * v2.x + v1.y * v2.y + v1.z * v2.z);
 	}
 
     public static Vector3 vec3Sub(Vector3 v1, Vector3 v2)

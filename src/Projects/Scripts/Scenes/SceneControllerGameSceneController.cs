@@ -265,11 +265,6 @@ public class SceneControllerGameSceneController : MonoBehaviour, GameDelegate, M
 	{
 		if(!actionRunning)
 		{
-			if(target != null)
-			{
-				target.gameDidCancel(game);
-			}
-			
 			game.stopGame();
 			game.resumeGame();
 			
@@ -460,7 +455,7 @@ public class SceneControllerGameSceneController : MonoBehaviour, GameDelegate, M
 				game.startGame();
 			});
 		
-		GASequence loadingSequenceNode = GASequence.sequenceWithActions(loadingAnimationOut, loadingNodeStop);
+		GameAction loadingSequenceNode = GASequence.sequenceWithActions(loadingAnimationOut, loadingNodeStop);
 		GameAction finalAction = GAParallel.parallelWithActions(loadingSequenceNode, pauseMenuHideAction());
 		
 		return GASequence.sequenceWithActions(stopGameStage, loadingNodeRun, loadingAnimationIn, changeLevel, startGameStage, finalAction);
@@ -539,7 +534,10 @@ public class SceneControllerGameSceneController : MonoBehaviour, GameDelegate, M
 	public void gameDidCancel (Game game)
 	{
 		GameSceneEnabler.Instance.setGameState(GameSceneEnabler.GameSceneState.StateMenu);
-		target.gameDidCancel(game);
+		if(target != null)
+		{
+			target.gameDidCancel(game);
+		}
 	}
 	
 	public void gameDidRestart (Game game)

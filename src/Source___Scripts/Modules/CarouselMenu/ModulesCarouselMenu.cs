@@ -115,6 +115,8 @@ public class ModulesCarouselMenu : MonoBehaviour,
     {
         itemWidth = carouselDelegate.carouselMenenuItemWidth(this);
         ScrollOffset = 0.0f;
+        items.Clear();
+        itemsTapGestureRecognizers.Clear();
 
         numberOfItems = dataSource.numberOfItemsInCarouselMenu(this);
         for (int i = 0; i < numberOfItems; ++i)
@@ -315,7 +317,7 @@ public class ModulesCarouselMenu : MonoBehaviour,
             
                 if (!decelerating)
                 {
-                    if (Mathf.Abs(scrollOffset - CurrentItemIndex) < SCROLL_DURATION)
+                    if (Mathf.Abs(scrollOffset - CurrentItemIndex) < 0.01f)
                     {
                         scrollToItemAtIndex(CurrentItemIndex, 0.01f);
                     }

@@ -33,7 +33,7 @@ public class ModulesPanGestureRecognizer : MonoBehaviour, TouchDispatcherDelegat
 
     void Awake()
     {
-        touchDelegate = new TouchDelegate(this, pCollider, 2, true);
+        touchDelegate = new TouchDelegate(this, pCollider, touchPriority, swallowsTouches);
         TouchDispatcher.Instance.registerTarget(touchDelegate);
         state = GestureRecognizerState.GestureRecognizerStateCanceled;
         mainCamera = Camera.main;

@@ -250,7 +250,7 @@ public class GameMaster : Entity, GameEntityPreparable {
 		GADelay gADelay2 = GADelay.actionWithDuration(0.01f);
 		GameAction gameAction4 = GABlock.actionWithBlock(delegate
 		{
-			this.cannon.node.bodyNode.transform.Rotate(0f, 0f, 0f);
+			this.cannon.node.bodyNode.transform.rotation = Quaternion.identity;
 		});
 		GAAnimate levelClearedAnimate = GAAnimate.createAction();
 		levelClearedAnimate.animator = this.sceneNode.hudStripeNode.GetComponent<global::UnityEngine.Animator>();

@@ -159,7 +159,7 @@ public class CannonTargeting : MessangerGameMesageReceiver {
 
 				myRInfo.reflectionVectorStart = bubbleCollisionCircleRadius;
 				myRInfo.reflectionVectorLength = maxLineLength;
-				RaycastHit2D end = Physics2D.Raycast(nextPoint, destinationPoint, maxLineLength, collisionPointLayerMask);
+				RaycastHit2D end = Physics2D.Raycast(nextPoint + destinationPoint.normalized * bubbleCollisionCircleRadius, destinationPoint, maxLineLength, collisionPointLayerMask);
 				if (end.collider != null) {
 					Vector3 endPoint = end.point;
 					myRInfo.reflectionVectorLength = (endPoint - myRInfo.reflectionPoint).magnitude;

@@ -46,8 +46,8 @@ public class GameMasterScoring : MessangerGameMesageReceiver {
 
 		scorePointTextCache = null;
 
-		Object.Destroy(dropBonusTextNode);
-		Object.Destroy(comboBonusTextNode);
+		Object.Destroy(dropBonusTextNode.gameObject);
+		Object.Destroy(comboBonusTextNode.gameObject);
 	}
 
 	public void receiveMessage(MessangerGameMessage message) {
@@ -148,6 +148,7 @@ public class GameMasterScoring : MessangerGameMesageReceiver {
 	}
 
 	void showDropBonusLabel(int bonus, Vector3 position) {
+		dropBonusTextNode.transform.position = position;
 		dropBonusTextNode.setText(bonus.ToString());
 		dropBonusTextNode.GetComponent<Animator>().Play("ScoreDropBonusPointsLabel_Fly");
 	}

@@ -249,6 +249,8 @@ public class Game : MonoBehaviour, MessangerGameMesageReceiver, ModulesGameLevel
 		rightWallParam.Add("height", stageTopHeight);
 
 		rightWall = (SideWall)world.makeEntityWithType("SideWall", rightWallParam);
+		stage.leftWall = leftWall;
+		stage.rightWall = rightWall;
 
 		// Place the side walls just outside the stage edges
 		Vector2 wallSize = leftWall.bodyNode.GetComponent<BoxCollider2D>().size;

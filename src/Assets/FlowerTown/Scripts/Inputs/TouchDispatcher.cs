@@ -30,6 +30,10 @@ public class TouchDispatcher : MonoBehaviour
 
 	void Update()
 	{
+        if (mainCamera == null)
+        {
+            mainCamera = Camera.main;
+        }
         currentTouch = mainCamera.ScreenToWorldPoint(Input.mousePosition);
 
 		bool chosen = false;

@@ -320,6 +320,10 @@ public class StageGrid {
 
     public Bubble anyBubbleInLastRow()
     {
+        if (bubbleGrid.Count == 0)
+        {
+            return null;
+        }
         List<Bubble> lastRow = bubbleGrid[bubbleGrid.Count - 1];
         foreach(object bubbleObj in lastRow)
         {

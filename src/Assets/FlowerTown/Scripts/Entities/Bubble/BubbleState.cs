@@ -261,7 +261,6 @@ public class BubbleState : GameActionDelegate
             float deviation = UnityEngine.Random.Range(-1.0f, 1.0f) * 60; 
             Vector2 shootingVelocity = new Vector2(0, 20);
             shootingVelocity = Quaternion.Euler(0, 0, deviation) * shootingVelocity;
-            shootingVelocity *= Mathf.Deg2Rad;
 
             bubble.node.rbody.gravityScale = 1.0f;
             bubble.node.rbody.velocity = shootingVelocity;
