@@ -12,7 +12,7 @@ public static partial class GameStart
 	static readonly string[] sfxNames = {
 		"button_pressed", "bomb", "crossbow_changebubble", "crossbow_shot", "powerup_coin", "powerup_laser", "powerup_obtain",
 		"puzzle_endbubbles", "summary_whoosh", "summary_hit_lo", "summary_hit_med", "summary_hit_hi", "wall_bounce",
-		"pop_single1", "pop_groupsmall1", "pop_groupmedium1", "pop_grouplarge1",
+		"pop_single1", "pop_groupsmall1", "pop_groupmedium1", "pop_grouplarge1", "pop_single2", "pop_groupsmall2", "pop_groupmedium2", "pop_grouplarge2",
 		"env_castle_start", "env_castle_won", "env_castle_lost", "env_forest_start", "env_forest_won", "env_forest_lost",
 		"env_rocks_start", "env_rocks_won", "env_rocks_lost", "env_crystals_start", "env_crystals_won", "env_crystals_lost" };
 	static readonly string[] environmentNames = { "Castle", "Woods", "Rocks", "Crystal" };
@@ -193,7 +193,10 @@ public static partial class GameStart
 		o.transform.localScale = new Vector3(0.7f, 0.7f, 1);
 		box(o, 10.97f, 2.4f);
 		o.AddComponent<ModulesCarouselMenu>();
-		o.AddComponent<ModulesPanGestureRecognizer>().pCollider = box(node("PanArea", o, 0, panY), 10.97f, 2.4f);
+		ModulesPanGestureRecognizer pan = o.AddComponent<ModulesPanGestureRecognizer>();
+		pan.pCollider = box(node("PanArea", o, 0, panY), 10.97f, 2.4f);
+		pan.touchPriority = 2;
+		pan.swallowsTouches = true;
 		return o;
 	}
 
@@ -278,7 +281,7 @@ public static partial class GameStart
 			sm.powerups[i] = sprite("Slot_" + powerupTags[i], sm.powerupList, 0.8f * Mathf.Sin(angle), 0.8f * Mathf.Cos(angle)).gameObject;
 			sm.powerups[i].tag = powerupTags[i];
 		}
-		button("ButtonSlotStop", slot, 0, -1f, slot, "stopRotating");
+		GameObject slotStop = button("ButtonSlotStop", slot, 0, -1f, slot, "stopRotating").gameObject;
 		GameObject slotOk = button("ButtonSlotOk", slot, -0.8f, -2.2f, target, "buttonRewardOkOnClick").gameObject;
 		GameObject slotCancel = button("ButtonSlotCancel", slot, 0.8f, -2.2f, target, "buttonRewardCancelOnClick").gameObject;
 
@@ -301,6 +304,7 @@ public static partial class GameStart
 		curves.animator = pauseAnimator;
 		curves.panels = new GameObject[] { panel, reward, slot, selector };
 		curves.slotMachineButtonNodes = new GameObject[] { slotOk, slotCancel };
+		curves.slotMachineStopButton = slotStop;
 		curves.powerupListAnimator = sm.powerupListAnimator;
 		return p;
 	}

@@ -2,11 +2,10 @@ using UnityEngine;
 
 // Stands for the pause menu's animation curves, which the stand-in's Animator has no data for: each show state slides its
 // panel in from its place off screen (x 8, 16, 24, 32 for the pause panel, reward, slot machine, powerup selector), each
-// hide state slides it out again; the slot machine's OK and cancel show from "showSlotMachineButtons" on. The slot
-// machine's powerup list turns a full circle per clip in "SlotMachine_Rotate" and stops at N degrees in "rot_N".
-// It stands for one transition of the controller too: the trigger "showSlotMachineButtons" leads there only from the
-// shown slot machine. The stopped slot machine sets it every frame, during its hide too, where the stand-in's Animator
-// enters it anyway: the curves then go on with the hide.
+// hide state slides it out again; the slot machine's OK and cancel show from "showSlotMachineButtons" on, in place of its
+// stop button. The slot machine's powerup list turns a full circle per clip in "SlotMachine_Rotate" and stops at N degrees
+// in "rot_N". It stands for one transition of the controller too: the trigger "showSlotMachineButtons" leads there only
+// from the shown slot machine.
 public class PauseMenuAnimationCurves : MonoBehaviour {
 	static readonly string[] showStates = { "showPauseMenu", "showRewardNotification", "showRewardNotificationSlotMachine", "showPowerUpSelector" };
 	static readonly string[] hideStates = { "hidePauseMenu", "hideRewardNotification", "hideRewardNotificationSlotMachine", "hidePowerUpSelector" };
@@ -15,6 +14,7 @@ public class PauseMenuAnimationCurves : MonoBehaviour {
 	public Animator animator;
 	public GameObject[] panels;
 	public GameObject[] slotMachineButtonNodes;
+	public GameObject slotMachineStopButton;
 	public Animator powerupListAnimator;
 
 	private string animatorState = "";
@@ -29,9 +29,6 @@ public class PauseMenuAnimationCurves : MonoBehaviour {
 			if (state != slotMachineButtons || shown == showStates[2]) {
 				shown = state;
 				shownOffset = 0;
-			} else if (shown == slotMachineButtons) {
-				shown = hideStates[2];
-				shownOffset = 0;
 			} else {
 				shownOffset = shownTime;
 			}
@@ -40,9 +37,11 @@ public class PauseMenuAnimationCurves : MonoBehaviour {
 		animatorTime = time;
 		shownTime = shownOffset + time;
 
+		bool buttons = shown == slotMachineButtons || shown == hideStates[2];
 		foreach (GameObject button in slotMachineButtonNodes) {
-			button.SetActive(shown == slotMachineButtons || shown == hideStates[2]);
+			button.SetActive(buttons);
 		}
+		slotMachineStopButton.SetActive(!buttons);
 		for (int i = 0; i < panels.Length; i++) {
 			float x = 8f * (i + 1), t = Mathf.Clamp(shownTime, 0f, 1f);
 			if (shown == showStates[i]) {

@@ -21,6 +21,21 @@ public class CCActionsTests {
 	}
 
 	[Fact]
+	public void RotateToTurnsByDegreesToTheAngleAndFinishes() {
+		Transform node = new GameObject("Node").transform;
+		bool done = false;
+		CCActions.Instance.addAction(CCSequence.actionWithActions(
+			CCRotateTo.actionWithDuration(0.5f, node, 90f),
+			CCBlock.actionWithBlock(() => done = true)), false);
+		Engine.Run(0.25f);
+		Assert.Equal(45f, node.eulerAngles.z, 0);
+
+		Engine.Run(0.5f);
+		Assert.Equal(90f, node.eulerAngles.z, 3);
+		Assert.True(done);
+	}
+
+	[Fact]
 	public void StopActionByTagStopsOnlyThatAction() {
 		Transform stopped = new GameObject("Stopped").transform;
 		Transform moving = new GameObject("Moving").transform;

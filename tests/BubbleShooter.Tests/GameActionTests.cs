@@ -26,6 +26,15 @@ public class GameActionTests {
 	}
 
 	[Fact]
+	public void SequenceOrRaceOfOneActionIsThatAction() {
+		GASequence.sequenceWithActions(mark("sequence")).run();
+		GARace.raceWithActions(mark("race")).run();
+		Engine.Run(0.5f);
+
+		Assert.Equal(new[] { "sequence@0", "race@0" }, log);
+	}
+
+	[Fact]
 	public void ParallelFinishesWithItsLongestAction() {
 		GameAction parallel = GAParallel.parallelWithActions(
 			GASequence.sequenceWithActions(GADelay.actionWithDuration(0.6f), mark("long")),
@@ -45,5 +54,13 @@ public class GameActionTests {
 		Engine.Run(1.5f);
 
 		Assert.Equal(new[] { "tick@0.2", "tick@0.4", "tick@0.6", "done@0.6" }, log);
+
+		// a predicate false from the start finishes it at once
+		GameAction never = GARepeatWhile.actionWithPredicate(() => false, mark("never"));
+		GASequence.sequenceWithActions(never, mark("after")).run();
+		Engine.Run(0.5f);
+
+		Assert.Equal("after@1.5", log[4]);
+		Assert.False(never.running);
 	}
 }

@@ -204,8 +204,20 @@ public class MenuJobsTests {
 		float x = find("Clouds1").transform.position.x;
 		wait(1f);
 		Assert.NotEqual(x, find("Clouds1").transform.position.x);
-		Assert.NotNull(find<SpriteRenderer>("Sky").sprite);
+		Assert.Equal(2f, find<SpriteRenderer>("Sky").sprite.rect.height);
 		Assert.Contains(menu.summaryLeftStampNode.sprite, SpriteTextureCache.Instance.MenuText);
+		Sprite[] sprites = { Sprite.Create(new Texture2D(150, 100), new Rect(0, 0, 150, 100), new Vector2(0.5f, 0.5f)) };
+		sprites[0].name = "icon_unlock_island";
+		menu.transform.FindChild("Summary").GetComponent<SpriteLocalizer>().localizeSprites(sprites);
+		Assert.Contains(sprites[0], SpriteTextureCache.Instance.MenuText);
+
+		// a sprite texture shows its sprite's region of the atlas texture
+		GameObject textured = new GameObject("Textured");
+		textured.SetActive(false);
+		textured.AddComponent<SpriteRenderer>();
+		textured.AddComponent<SpriteTexture>().sprite = Sprite.Create(new Texture2D(100, 100), new Rect(50, 0, 50, 100), new Vector2(0.5f, 0.5f));
+		textured.SetActive(true);
+		Assert.Equal(new Vector2(0.5f, 0f), textured.GetComponent<Renderer>().material.mainTextureOffset);
 		tap("ButtonMoreGames");
 		Assert.Empty(Engine.OpenedURLs);
 

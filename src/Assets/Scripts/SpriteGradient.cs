@@ -28,7 +28,7 @@ public class SpriteGradient : MonoBehaviour {
 			if (rend == null) {
 				rend = this.gameObject.AddComponent<SpriteRenderer>();
 			}
-			rend.sprite = Sprite.Create(t, new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
+			rend.sprite = Sprite.Create(t, new Rect(0, 0, 1, 2), new Vector2(0.5f, 0.5f));
 
 			this.oldColor1 = new Color(this.color1.r, this.color1.g, this.color1.b, this.color1.a);
 			this.oldColor2 = new Color(this.color2.r, this.color2.g, this.color2.b, this.color2.a);

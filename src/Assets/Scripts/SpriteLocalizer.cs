@@ -42,7 +42,7 @@ public class SpriteLocalizer : MonoBehaviour {
 		}
 		Sprite[] atlas = SpriteTextureCache.Instance.getSpritesForAtlas(this.spriteAtlas);
 		if (atlas != null) {
-			return GameUtils.getSpriteByName(atlas,sprite.name);
+			return GameUtils.getSpriteByName(atlas,sprite.name) ?? sprite;
 		}
 		return sprite;
 	}
@@ -53,7 +53,7 @@ public class SpriteLocalizer : MonoBehaviour {
 			for (int i=0; i < spritesToLocalize.Length; i++) {
 				Sprite s = spritesToLocalize[i];
 				if (s != null) {
-					s = GameUtils.getSpriteByName(atlas,s.name);
+					spritesToLocalize[i] = GameUtils.getSpriteByName(atlas,s.name) ?? s;
 				}
 			}
 		}

@@ -14,6 +14,6 @@ public class SpriteTexture : MonoBehaviour {
 	public void apply() {
 		renderer.material.mainTexture = sprite.texture;
 		renderer.material.mainTextureScale = new Vector2 (sprite.textureRect.width/sprite.texture.width/10, sprite.textureRect.height/sprite.texture.height);
-		renderer.material.mainTextureOffset = new Vector2 (sprite.textureRect.width/sprite.texture.width, sprite.textureRect.height/sprite.texture.height);
+		renderer.material.mainTextureOffset = new Vector2 (sprite.textureRect.x/sprite.texture.width, sprite.textureRect.y/sprite.texture.height);
 	}
 }

@@ -50,6 +50,7 @@ public class StageBubblesManager : GameActionDelegate, MessangerGameMesageReceiv
 	{
 		this.contactInfos = null;
 		Physics.Instance.removeContactHandlerForBody(this, this.topBarrier.body);
+		Physics.Instance.removeContactHandlerForBody(this, this.bottomBarrier.body);
 		this.messenger.unsubscribeReceiverForMessageType(this, GameMessages.MessageTypeUpdateEnd);
 
 		for (int rowIdx = 0; rowIdx < this.stage.grid.NumberOfRows; ++rowIdx)
@@ -184,9 +185,9 @@ public class StageBubblesManager : GameActionDelegate, MessangerGameMesageReceiv
 
 	private void stopWobbling(int rowIdx, int columnIdx)
 	{
-		for (var row = rowIdx - 2; row < rowIdx + 2; ++row)
+		for (var row = rowIdx - 2; row <= rowIdx + 2; ++row)
 		{
-			for (var column = columnIdx - 2; column < columnIdx + 2; ++column)
+			for (var column = columnIdx - 2; column <= columnIdx + 2; ++column)
 			{
 				if (this.stage.grid.bubbleExist(row, column))
 				{
@@ -300,6 +301,7 @@ public class StageBubblesManager : GameActionDelegate, MessangerGameMesageReceiv
 			{
 				popedBubble.state.wobble();
 			}
+			this.deadBubbles.Clear();
 		}
 	}
 
@@ -491,7 +493,9 @@ public class StageBubblesManager : GameActionDelegate, MessangerGameMesageReceiv
 					var floatingBubbleSprite = floatingBubble.node.bubbleSprite;
 					float spriteWidth = floatingBubbleSprite.sprite.rect.size.x / floatingBubbleSprite.sprite.pixelsPerUnit;
 					float spriteHeight = floatingBubbleSprite.sprite.rect.size.y / floatingBubbleSprite.sprite.pixelsPerUnit;
-					var bubbleRect = new Rect(0.0f, 0.0f, spriteWidth, spriteHeight);
+					float spriteX = floatingBubble.node.transform.position.x - spriteWidth / 2.0f;
+					float spriteY = floatingBubble.node.transform.position.y - spriteHeight / 2.0f;
+					var bubbleRect = new Rect(spriteX, spriteY, spriteWidth, spriteHeight);
 					floatingBubblesRect = GameUtils.rectUnion(floatingBubblesRect, bubbleRect);
 				}
 
@@ -665,7 +669,6 @@ public class StageBubblesManager : GameActionDelegate, MessangerGameMesageReceiv
 			{
 				SoundSystem.Instance.playSfx("bomb");
 
-				var explosionCprite = this.stage.explosionCache.acquireReusableNode();
 
 				var bubblePosition = (Vector3)this.bubbleSize;
 				List<CCAction> actions = new List<CCAction>();
@@ -798,7 +801,7 @@ public class StageBubblesManager : GameActionDelegate, MessangerGameMesageReceiv
 	{
 		string type = null;
 		
-		int randomizationKey = UnityEngine.Random.Range(1, 2);
+		int randomizationKey = UnityEngine.Random.Range(1, 3);
 		
 		if (numOfBubbles <= 4)
 		{
@@ -1024,7 +1027,7 @@ public class StageBubblesManager : GameActionDelegate, MessangerGameMesageReceiv
 
 	public void gameActionDidFinish(GameAction action)
 	{
-		action = null;
+		this.action = null;
 	}
 	
 	#endregion

@@ -38,9 +38,9 @@ public class CCRotateTo : CCAction {
 		
 		float angleCurrent = delta * angleDelta;
 		
-		transform.Rotate(0.0f, 0.0f, startAngle + angleDelta);
+		transform.rotation = Quaternion.Euler(0.0f, 0.0f, startAngle + angleCurrent);
 
-		if (startAngle + angleCurrent == angle) {
+		if (delta == 1.0f) {
 			finish();
 		}
 	}

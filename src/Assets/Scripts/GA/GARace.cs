@@ -18,17 +18,17 @@ public class GARace : GameAction, GameActionDelegate {
 		return race;
 	}
 
-	public static GARace raceWithActionArray(GameAction[] actions)
+	public static GameAction raceWithActionArray(GameAction[] actions)
 	{
 		GameAction raceAction = actions[0];
 		for (int i = 1; i < actions.Length; i++) {
 			raceAction = GARace.raceWithTwoActions(raceAction, actions[i]);
 		}
 		
-		return (GARace)raceAction;
+		return raceAction;
 	}
 
-	public static GARace raceWithActions(params GameAction[] actions)
+	public static GameAction raceWithActions(params GameAction[] actions)
 	{
 		return GARace.raceWithActionArray(actions);
 	}

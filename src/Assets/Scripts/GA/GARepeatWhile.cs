@@ -22,14 +22,14 @@ public class GARepeatWhile : GameAction, GameActionDelegate {
 	
 	public override void run ()
 	{
+		base.run ();
+
 		if (predicateDelecate()) {
 			action.target = this;
 			action.run();
 		}else {
 			onFinish();
 		}
-
-		base.run ();
 	}
 	
 	public override void onFinish ()

@@ -18,17 +18,17 @@ public class GASequence : GameAction, GameActionDelegate {
 		return sequence;
 	}
 
-	public static GASequence sequenceWithActionArray(GameAction[] actions)
+	public static GameAction sequenceWithActionArray(GameAction[] actions)
 	{
 		GameAction sequenceAction = actions[0];
 		for (int i = 1; i < actions.Length; i++) {
 			sequenceAction = GASequence.sequenceWithTwoActions(sequenceAction, actions[i]);
 		}
 		
-		return (GASequence)sequenceAction;
+		return sequenceAction;
 	}
 
-	public static GASequence sequenceWithActions(params GameAction[] actions)
+	public static GameAction sequenceWithActions(params GameAction[] actions)
 	{
 		return GASequence.sequenceWithActionArray(actions);
 	}

@@ -20,7 +20,7 @@ public class GameMessageTypeId
 	
 	public override int GetHashCode ()
 	{
-		return base.GetHashCode ();
+		return (int)id;
 	}
 }
 

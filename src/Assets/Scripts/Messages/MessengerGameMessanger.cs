@@ -21,7 +21,7 @@ public class MessangerGameMessanger {
 	
 	public bool receiverIsSubscribedForMessageType(MessangerGameMesageReceiver receiver, MessangerGameMessageType messageType)
 	{
-		List<MessangerGameMessageSubscriber> subscribers = messageSubscribers[messageType];
+		List<MessangerGameMessageSubscriber> subscribers = messageSubscribers.ContainsKey(messageType) ? messageSubscribers[messageType] : new List<MessangerGameMessageSubscriber>();
 		
 		foreach (MessangerGameMessageSubscriber subscriber in subscribers) {
 			if (subscriber.receiver == receiver) {

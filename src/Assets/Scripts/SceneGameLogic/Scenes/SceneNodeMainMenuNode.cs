@@ -1422,9 +1422,9 @@ public class SceneNodeMainMenuNode : SceneEnabler, GameDelegate, ModulesCarousel
 				levelId = itemIndex + 1;
 				
 				if (gameMode == GameDefs.GameMode.GameModeArcade) {
-					environmentId = (int)UnityEngine.Random.Range(1, 4);
+					environmentId = (int)UnityEngine.Random.Range(1, 5);
 					while (progress.isEnvironmentUnlocked(environmentId) == false) {
-						environmentId = (int)UnityEngine.Random.Range(1, 4);
+						environmentId = (int)UnityEngine.Random.Range(1, 5);
 					}
 				}
 				

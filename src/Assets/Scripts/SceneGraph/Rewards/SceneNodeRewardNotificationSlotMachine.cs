@@ -26,6 +26,7 @@ public class SceneNodeRewardNotificationSlotMachine : MonoBehaviour {
 				float timeScale = Mathf.Lerp(1.0f, 0.0f, zRotation/rotation);
 				if (timeScale < 0.01f) {
 					timeScale = 0.0f;
+					slowDown = false;
 					rewardText.text = TextLocalizer.Instance.getTranslation ("reward_your_reward");
 					gamePauseMenuAnimator.SetTrigger ("showSlotMachineButtons");
 					int intRot = (int)rotation;
@@ -55,6 +56,7 @@ public class SceneNodeRewardNotificationSlotMachine : MonoBehaviour {
 	
 	public void reset() {
 		this.slowDown = false;
+		this.rewardText.text = TextLocalizer.Instance.getTranslation ("reward_tap_to_stop");
 		this.powerupListAnimator.speed = 1.0f;
 		this.powerupListAnimator.Play("SlotMachine_Rotate");
 		this.gamePauseMenuAnimator.ResetTrigger("showSlotMachineButtons");

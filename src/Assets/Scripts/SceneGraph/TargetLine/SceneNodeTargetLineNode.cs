@@ -45,7 +45,7 @@ public class SceneNodeTargetLineNode : MonoBehaviour {
 		float maxY = 0.0f;
 		foreach(Transform child in transform) {
 			SpriteRenderer r;
-			if (child.localPosition.y > maxY) {
+			if (child.localPosition.y * aspectRatioChange > maxY) {
 				maxY = child.localPosition.y * aspectRatioChange;
 				if (distanceBetweenChildren == 0) {
 					this.distanceBetweenChildren = maxY;
