@@ -669,7 +669,6 @@ public class StageBubblesManager : GameActionDelegate, MessangerGameMesageReceiv
 			{
 				SoundSystem.Instance.playSfx("bomb");
 
-
 				var bubblePosition = (Vector3)this.bubbleSize;
 				List<CCAction> actions = new List<CCAction>();
 				float[] rings = { this.bubbleSize.x * 0.5f, this.bubbleSize.x * 1.5f, this.bubbleSize.x * 0.5f };

@@ -416,7 +416,7 @@ public class GameUtils
 		return newArray;
 	}
 
-	// returns union of two rects
+	// returns union of two rects; an empty first rect adds nothing
 	public static Rect rectUnion(Rect rect1, Rect rect2) {
 		if (rect1.width == 0 && rect1.height == 0) {
 			return rect2;
