@@ -1,19 +1,76 @@
 using UnityEngine;
 
-public class SpriteTexture : MonoBehaviour {
+public class SpriteTextureCache : MonoBehaviour {
 	
-	public Sprite sprite;
+	//atlases for localized game text
+	private Sprite[] menuText;
+	private Sprite[] stageText;
 
-	private Renderer renderer;
+	//atlases for game objects
+	private Sprite[] menu;
+	private Sprite[] stage;
 
-	void Awake() {
-		renderer = this.gameObject.GetComponent<Renderer>();
-		apply();
+	private static SpriteTextureCache instance;
+
+
+	public static SpriteTextureCache Instance {
+		get {
+			return instance;
+		}
 	}
 
-	public void apply() {
-		renderer.material.mainTexture = sprite.texture;
-		renderer.material.mainTextureScale = new Vector2 (sprite.textureRect.width/sprite.texture.width/10, sprite.textureRect.height/sprite.texture.height);
-		renderer.material.mainTextureOffset = new Vector2 (sprite.textureRect.x/sprite.texture.width, sprite.textureRect.y/sprite.texture.height);
+	public Sprite[] MenuText {
+		get {
+			return menuText;
+		}
+	}
+	public Sprite[] StageText {
+		get {
+			return stageText;
+		}
+	}
+	public Sprite[] Menu {
+		get {
+			return menu;
+		}
+	}
+	public Sprite[] Stage {
+		get {
+			return stage;
+		}
+	}
+
+	void Awake() {
+		if ((instance != null) && (instance != this)) {
+			Destroy(this.gameObject);
+			return;
+		}
+		
+		instance = this;
+		DontDestroyOnLoad(this.gameObject);
+		instance.preloadSprites();
+	}
+
+	private void preloadSprites() {
+		string lang = GameUtils.getLangFolder();
+		this.menuText = Resources.LoadAll<Sprite>(GameUtils.getResFolder() + "/" + GameUtils.getLangFolder() + "/MenuText");
+		this.stageText = Resources.LoadAll<Sprite>(GameUtils.getResFolder() + "/" + GameUtils.getLangFolder() + "/StageText");
+		this.stage = Resources.LoadAll<Sprite>(GameUtils.getResFolder() + "/Stage");
+		this.menu = Resources.LoadAll<Sprite>(GameUtils.getResFolder() + "/Menu");
+	}
+
+	public Sprite[] getSpritesForAtlas(SpriteLocalizer.SpriteAtlas atlas) {
+		switch(atlas){
+		case SpriteLocalizer.SpriteAtlas.Menu:
+			return this.menu;
+		case SpriteLocalizer.SpriteAtlas.MenuText:
+			return this.menuText;
+		case SpriteLocalizer.SpriteAtlas.Stage:
+			return this.stage;
+		case SpriteLocalizer.SpriteAtlas.StageText:
+			return this.stageText;
+		default:
+			return null;
+		}
 	}
 }
