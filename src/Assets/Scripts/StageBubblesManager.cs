@@ -84,7 +84,7 @@ public class StageBubblesManager : GameActionDelegate, MessangerGameMesageReceiv
 			{
 				var offset = activeRows - this.stageMaxVisibleRows;
 				this.stageStartOffsetInRows -= offset;
-				this.stage.node.transform.position = this.stageNeutralPosition + new Vector3(0, -this.stageStartOffsetInRows * 0.85f * this.bubbleSize.y);
+				this.stage.node.transform.position = this.stageNeutralPosition + new Vector3(0, -this.stageStartOffsetInRows * GameDefs.StageRowHeightInPercentOfBubbleHeight * this.bubbleSize.y);
 			}
 		}
 
@@ -110,11 +110,11 @@ public class StageBubblesManager : GameActionDelegate, MessangerGameMesageReceiv
 	public void introduceStageWithDelay(float delay, float speed, completed completed)
 	{
 		this.stageStartOffsetInRows = 0;
-		this.stage.node.transform.position = this.stageNeutralPosition + new Vector3(0, -this.stageStartOffsetInRows * 0.85f * this.bubbleSize.y);
+		this.stage.node.transform.position = this.stageNeutralPosition + new Vector3(0, -this.stageStartOffsetInRows * GameDefs.StageRowHeightInPercentOfBubbleHeight * this.bubbleSize.y);
 		
 		stageStartOffsetInRows = Mathf.Min(0, stageMinVisibleRows - stage.grid.NumberOfRows);
 
-		Vector3 stageFinishingPostion = this.stageNeutralPosition + new Vector3(0, -stageStartOffsetInRows * 0.85f * this.bubbleSize.y);
+		Vector3 stageFinishingPostion = this.stageNeutralPosition + new Vector3(0, -stageStartOffsetInRows * GameDefs.StageRowHeightInPercentOfBubbleHeight * this.bubbleSize.y);
 		var duration = Mathf.Abs(this.stageStartOffsetInRows) / speed;
 
 		var introAction = CCSequence.actionWithActions(
@@ -138,21 +138,21 @@ public class StageBubblesManager : GameActionDelegate, MessangerGameMesageReceiv
 		CCActions.Instance.addAction(introAction, true);
 
 		var bottomBarrierPosition = stage.bottomBariier.node.transform.position;
-		stage.bottomBariier.node.transform.position = stage.bottomBariier.node.transform.position + new Vector3(0, stageStartOffsetInRows * 0.85f * this.bubbleSize.y);
+		stage.bottomBariier.node.transform.position = stage.bottomBariier.node.transform.position + new Vector3(0, stageStartOffsetInRows * GameDefs.StageRowHeightInPercentOfBubbleHeight * this.bubbleSize.y);
 		CCActions.Instance.addAction(CCMoveTo.actionWithDuration(duration, stage.bottomBariier.node.transform, bottomBarrierPosition), true);
 		
 		var canonPosition = stage.canon.node.transform.position;
-		stage.canon.node.transform.position = stage.canon.node.transform.position + new Vector3(0, stageStartOffsetInRows * 0.85f * this.bubbleSize.y);
+		stage.canon.node.transform.position = stage.canon.node.transform.position + new Vector3(0, stageStartOffsetInRows * GameDefs.StageRowHeightInPercentOfBubbleHeight * this.bubbleSize.y);
 		CCActions.Instance.addAction(CCMoveTo.actionWithDuration(duration, stage.canon.node.transform, canonPosition), true);
 
 		if (stage.canon.bubbleCounterNode != null) {
 			var bubbleCounterPosition = stage.canon.bubbleCounterNode.transform.position;
-			stage.canon.bubbleCounterNode.transform.position = stage.canon.bubbleCounterNode.transform.position + new Vector3(0, stageStartOffsetInRows * 0.85f * this.bubbleSize.y);
+			stage.canon.bubbleCounterNode.transform.position = stage.canon.bubbleCounterNode.transform.position + new Vector3(0, stageStartOffsetInRows * GameDefs.StageRowHeightInPercentOfBubbleHeight * this.bubbleSize.y);
 			CCActions.Instance.addAction(CCMoveTo.actionWithDuration(duration, stage.canon.bubbleCounterNode.transform, bubbleCounterPosition), true);
 		}
 
 		var powerupStoragePosition = stage.powerupStorageNode.gameObject.transform.position;
-		stage.powerupStorageNode.gameObject.transform.position = stage.powerupStorageNode.gameObject.transform.position + new Vector3(0, stageStartOffsetInRows * 0.85f * this.bubbleSize.y);
+		stage.powerupStorageNode.gameObject.transform.position = stage.powerupStorageNode.gameObject.transform.position + new Vector3(0, stageStartOffsetInRows * GameDefs.StageRowHeightInPercentOfBubbleHeight * this.bubbleSize.y);
 		CCActions.Instance.addAction(CCMoveTo.actionWithDuration(duration, stage.powerupStorageNode.gameObject.transform, powerupStoragePosition), true);
 	}
 
@@ -167,7 +167,7 @@ public class StageBubblesManager : GameActionDelegate, MessangerGameMesageReceiv
 
 	public int visibleRowsCount()
 	{
-		var rowsOffscreen = (int)Mathf.Clamp(-this.stageStartOffsetInRows + -8.0f, 0, this.stage.grid.NumberOfRows);
+		var rowsOffscreen = (int)Mathf.Clamp(-this.stageStartOffsetInRows + GameDefs.StageFirstVisibleRow, 0, this.stage.grid.NumberOfRows);
 		return this.stage.grid.NumberOfRows - rowsOffscreen;
 	}
 
@@ -211,14 +211,14 @@ public class StageBubblesManager : GameActionDelegate, MessangerGameMesageReceiv
 
 	private void adjustBottomBarrierPosition()
 	{
-		var bottomY = this.stage.node.transform.position.y - GameUtils.heightOfBubbles(13, bubbleSize.y);
+		var bottomY = this.stage.node.transform.position.y - GameUtils.heightOfBubbles(GameDefs.StageMaxRows, bubbleSize.y);
 		this.stage.bottomBariier.node.transform.position = new Vector3(this.stage.bottomBariier.node.transform.position.x, bottomY);
 		this.stage.bottomBariier.attachBodyToNodeComponent.apply();
 	}
 
 	private void adjustBubblesVisibility()
 	{
-		int rowsThatShouldBeVisible = (int)(-this.stageStartOffsetInRows) + -8;
+		int rowsThatShouldBeVisible = (int)(-this.stageStartOffsetInRows) + GameDefs.StageFirstVisibleRow;
 		foreach (Bubble bubble in this.stage.grid.gridBubbles)
 		{
 			GameUtils.setVisibility(bubble.node.transform, bubble.rowIdx >= rowsThatShouldBeVisible);
@@ -233,9 +233,9 @@ public class StageBubblesManager : GameActionDelegate, MessangerGameMesageReceiv
 		{
 			x += 0.5f * width;
 		}
-		x += columnIdx * width + columnIdx*0.0f * width + 0.5f * width;
+		x += columnIdx * width + columnIdx * GameDefs.StageBubbleSpacingXInPercentOfBubbleWidth * width + 0.5f * width;
 
-		float y = -stageFrameBounds.center.y + (rowIdx * 0.85f * height + rowIdx*0.0f * height + 0.5f * height);
+		float y = -stageFrameBounds.center.y + (rowIdx * GameDefs.StageRowHeightInPercentOfBubbleHeight * height + rowIdx * GameDefs.StageBubbleSpacingYInPercentOfBubbleHeight * height + 0.5f * height);
 		return new Vector3(x, y);
 	}
 
@@ -286,7 +286,7 @@ public class StageBubblesManager : GameActionDelegate, MessangerGameMesageReceiv
 		Vector2 dstRowAndColumn = this.stage.grid.closestEmptyRow(contactInfo.contactStageBubble.rowIdx, contactInfo.contactStageBubble.columnIdx, angle * Mathf.Rad2Deg);
 
 		var popedBubbles = this.stage.grid.bubbleGroupStartingAt(contactInfo.contactBubble, (int)dstRowAndColumn.x, (int)dstRowAndColumn.y);
-		if (popedBubbles.Count >= 2)
+		if (popedBubbles.Count >= GameDefs.StageMinBubblesInDeadWobbleGroup)
 		{
 			this.deadBubbles = this.deadBubbles.Union(popedBubbles).ToList();
 		}
@@ -338,15 +338,15 @@ public class StageBubblesManager : GameActionDelegate, MessangerGameMesageReceiv
 	}
 
 	private int closestEmptyColumnInRow(int rowIdx, Vector3 position, float width, float height){
-		float minSquaredDistance = Single.MaxValue;
+		float minDistance = Single.MaxValue;
 		int closestColumnIdx = -1;
 		
 		for (int columnIdx = 0; columnIdx < this.stage.grid.NumberOfColumns; ++columnIdx) {
 			Vector3 bpos = this.positionOfBubbleWithWidth(width, height, rowIdx, columnIdx);
 			float dist = Vector3.Magnitude(bpos - position);
 			
-			if (dist < minSquaredDistance && !this.stage.grid.bubbleExist(rowIdx, columnIdx)) {
-				minSquaredDistance = dist;
+			if (dist < minDistance && !this.stage.grid.bubbleExist(rowIdx, columnIdx)) {
+				minDistance = dist;
 				closestColumnIdx = columnIdx;
 			}
 		}
@@ -363,13 +363,13 @@ public class StageBubblesManager : GameActionDelegate, MessangerGameMesageReceiv
 			
 			if (bubble.Type == GameDefs.BubbleType.BubbleTypeBaloonRainbow)
 			{
-				for (int imitatedBubbleTypeIndex = 0; imitatedBubbleTypeIndex < 20; ++imitatedBubbleTypeIndex)
+				for (int imitatedBubbleTypeIndex = 0; imitatedBubbleTypeIndex < GameDefs.NumberOfBubbleTypes; ++imitatedBubbleTypeIndex)
 				{
 					var bubbleTypeInfo = GameDefs.BubbleTypeInfos[imitatedBubbleTypeIndex];
 					if (bubbleTypeInfo.imitatedByRainbowBubble)
 					{
 						var bubblesOfOfImitatedType = this.stage.grid.bubbleGroupStartingAtRow(rowIdx, columnIdx, (GameDefs.BubbleType)imitatedBubbleTypeIndex);
-						if (bubblesOfOfImitatedType.Count >= 3)
+						if (bubblesOfOfImitatedType.Count >= GameDefs.StageMinBubblesInDeadGroup)
 						{
 							this.deadBubbles = this.deadBubbles.Union(bubblesOfOfImitatedType).ToList();
 						}
@@ -378,7 +378,7 @@ public class StageBubblesManager : GameActionDelegate, MessangerGameMesageReceiv
 			}
 			else if (bubble.Type == GameDefs.BubbleType.BubbleTypeBaloonDynamite)
 			{
-				var inRangeBubbles = this.stage.grid.bubblesInRange(2, rowIdx, columnIdx);
+				var inRangeBubbles = this.stage.grid.bubblesInRange(GameDefs.ShootingBubbleDynamiteRange, rowIdx, columnIdx);
 				
 				for (int bubbleIndex = inRangeBubbles.Count - 1; bubbleIndex >=0; --bubbleIndex)
 				{
@@ -411,7 +411,7 @@ public class StageBubblesManager : GameActionDelegate, MessangerGameMesageReceiv
 			else
 			{
 				var bubblesOfTheSameType = this.stage.grid.bubbleGroupStartingAt(null, rowIdx, columnIdx);
-				if (bubblesOfTheSameType.Count >= 3)
+				if (bubblesOfTheSameType.Count >= GameDefs.StageMinBubblesInDeadGroup)
 				{
 					this.deadBubbles = this.deadBubbles.Union(bubblesOfTheSameType).ToList();
 				}
@@ -560,15 +560,15 @@ public class StageBubblesManager : GameActionDelegate, MessangerGameMesageReceiv
 					}
 				}
 
-				bool[] replacementTypes = new bool[20];
-				for (int typeIndex = 0; typeIndex < 20; ++typeIndex)
+				bool[] replacementTypes = new bool[GameDefs.NumberOfBubbleTypes];
+				for (int typeIndex = 0; typeIndex < GameDefs.NumberOfBubbleTypes; ++typeIndex)
 				{
 					replacementTypes[typeIndex] = GameDefs.BubbleTypeInfos[typeIndex].canReplaceRandomBubble;
 				}
 
 				if (this.stage.grid.numberOfBubblesOnStageThatCanReplaceRandomBubble() > 0)
 				{
-					for (int typeIndex = 0; typeIndex < 20; ++typeIndex)
+					for (int typeIndex = 0; typeIndex < GameDefs.NumberOfBubbleTypes; ++typeIndex)
 					{
 						int bubblesWithType = this.stage.grid.numberOfBubblesWithType((GameDefs.BubbleType)typeIndex);
 						replacementTypes[typeIndex] = replacementTypes[typeIndex] && bubblesWithType > 0;
@@ -576,7 +576,7 @@ public class StageBubblesManager : GameActionDelegate, MessangerGameMesageReceiv
 				}
 
 				int replacementTypesCount = 0;
-				for (int typeIndex = 0; typeIndex < 20; ++typeIndex)
+				for (int typeIndex = 0; typeIndex < GameDefs.NumberOfBubbleTypes; ++typeIndex)
 				{
 					if (replacementTypes[typeIndex])
 					{
@@ -619,10 +619,10 @@ public class StageBubblesManager : GameActionDelegate, MessangerGameMesageReceiv
 				Vector3 newPosition = this.positionOfBubbleWithWidth(this.bubbleSize.x, this.bubbleSize.y, rowIdx, columnIdx);
 				newPosition.y = -newPosition.y;
 				
-				CCAction abas = CCSequence.actionWithActions(CCSpawn.actionWithActions(CCMoveTo.actionWithDuration(0.08f, bubble.node.transform, newPosition),
-                                                                                       CCRotateTo.actionWithDuration(0.08f, bubble.node.transform, 0.0f)),
+				CCAction moveIntoPlaceAction = CCSequence.actionWithActions(CCSpawn.actionWithActions(CCMoveTo.actionWithDuration(GameDefs.StageAttachBubbleTime, bubble.node.transform, newPosition),
+                                                                                       CCRotateTo.actionWithDuration(GameDefs.StageAttachBubbleTime, bubble.node.transform, 0.0f)),
                                                              CCBlock.actionWithBlock(() => { finish(); }));
-				CCActions.Instance.addAction(abas, true);
+				CCActions.Instance.addAction(moveIntoPlaceAction, true);
 			} else {
 				finish();
 			}
@@ -630,7 +630,7 @@ public class StageBubblesManager : GameActionDelegate, MessangerGameMesageReceiv
 		
 		GameAction wobbilingActionAttachment = GABlock.actionWithBlock(() =>
         {
-			var neighbours = new List<Bubble>(this.stage.grid.neighboursOfBubbleAt(rowIdx, columnIdx, 2));
+			var neighbours = new List<Bubble>(this.stage.grid.neighboursOfBubbleAt(rowIdx, columnIdx, GameDefs.StageBumpRadius));
 			if (neighbours.Contains(bubble))
 			{
 				neighbours.Remove(bubble);
@@ -651,13 +651,13 @@ public class StageBubblesManager : GameActionDelegate, MessangerGameMesageReceiv
 					var moveLength = Vector3.Magnitude(moveVector);
 					
 					var dumpingProgress = UtilsGameMath.lerpf(moveLength, 0, furhtherNeighbourDistanceFromCenter, 0.0f, 1.0f);
-					var dump = dumpingProgress * 0.2f * this.bubbleRadius;
+					var dump = dumpingProgress * GameDefs.StageBumpLengthInPercentOfBubbleRadius * this.bubbleRadius;
 					
 					var newPosition = Vector3.Normalize(moveVector) * dump;
 					
 					var wobblingAction = CCSequence
-						.actionWithActions(CCMoveBy.actionWithDuration(0.05f, neighbour.node.transform, newPosition),
-						                   CCMoveTo.actionWithDuration(0.13f, neighbour.node.transform, neighbour.node.transform.position));
+						.actionWithActions(CCMoveBy.actionWithDuration(GameDefs.StageBumpTime1, neighbour.node.transform, newPosition),
+						                   CCMoveTo.actionWithDuration(GameDefs.StageBumpTime2, neighbour.node.transform, neighbour.node.transform.position));
 					CCActions.Instance.addAction(wobblingAction, true);
 				}
 			}
@@ -669,7 +669,6 @@ public class StageBubblesManager : GameActionDelegate, MessangerGameMesageReceiv
 			{
 				SoundSystem.Instance.playSfx("bomb");
 
-				var bubblePosition = (Vector3)this.bubbleSize;
 				List<CCAction> actions = new List<CCAction>();
 				float[] rings = { this.bubbleSize.x * 0.5f, this.bubbleSize.x * 1.5f, this.bubbleSize.x * 0.5f };
 				for (int ringIdx = 0; ringIdx < 3; ++ringIdx)
@@ -677,7 +676,7 @@ public class StageBubblesManager : GameActionDelegate, MessangerGameMesageReceiv
 					var radius = rings[ringIdx];
 					var circubference = 2 * Mathf.PI * radius;
 					
-					var numberOfBubbles = (int)(circubference / bubblePosition.x);
+					var numberOfBubbles = (int)(circubference / this.bubbleSize.x);
 					var randomizedCircleSegments = new int[numberOfBubbles];
 					var segmentLength = 2 * Mathf.PI / numberOfBubbles;
 					for (int segment = 0; segment < numberOfBubbles; ++segment)
@@ -715,7 +714,7 @@ public class StageBubblesManager : GameActionDelegate, MessangerGameMesageReceiv
 				
 				var explosionActionAttachments = CCSequence.actionWithActions(CCShow.action(this.stage.laserBeam.transform),
 				                                                              CCSpawn.actionWithActions(CCScaleTo.actionWithDuration(0.1f, this.stage.laserBeam.transform, scale, 1),
-				                                                                                        CCMoveTo.actionWithDuration(0.1f, this.stage.laserBeam.transform, (Vector2)new Vector2(this.stage.node.transform.parent.position.x, this.stage.laserBeam.transform.position.y))),
+				                                                                                        CCMoveTo.actionWithDuration(0.1f, this.stage.laserBeam.transform, new Vector2(this.stage.node.transform.parent.position.x, this.stage.laserBeam.transform.position.y))),
 				                                                              CCScaleTo.actionWithDuration(0.1f, this.stage.laserBeam.transform, scale, 0),
 				                                                              CCHide.action(this.stage.laserBeam.transform));
 				CCActions.Instance.addAction(explosionActionAttachments, true);
@@ -724,7 +723,7 @@ public class StageBubblesManager : GameActionDelegate, MessangerGameMesageReceiv
 
 		int currentNumOfRows = this.stage.grid.NumberOfRows;
 		
-		GameAction abas = GABlockWithFinish.actionWithBlocks((GABlockWithFinish.finishBlock finish) =>
+		GameAction stageMovingActionAttachment = GABlockWithFinish.actionWithBlocks((GABlockWithFinish.finishBlock finish) =>
          {
 			var currentStageSize = this.stage.node.GetComponent<Collider2D>().bounds.size;
 			currentStageSize.y = GameUtils.heightOfBubbles(this.stage.grid.NumberOfRows, this.bubbleSize.y) * 2.0f;
@@ -741,7 +740,7 @@ public class StageBubblesManager : GameActionDelegate, MessangerGameMesageReceiv
                     {
                         var offset = stageRows - this.stageMaxVisibleRows;
                         this.stageStartOffsetInRows -= offset;
-                        destinationStagePosition = this.stageNeutralPosition + new Vector3(0, -this.stageStartOffsetInRows * 0.85f * this.bubbleSize.y);
+                        destinationStagePosition = this.stageNeutralPosition + new Vector3(0, -this.stageStartOffsetInRows * GameDefs.StageRowHeightInPercentOfBubbleHeight * this.bubbleSize.y);
                     }
 				}
 			}
@@ -754,7 +753,7 @@ public class StageBubblesManager : GameActionDelegate, MessangerGameMesageReceiv
 					{
 						var offset = this.stageMinVisibleRows - stageRows;
 						this.stageStartOffsetInRows += offset;
-						destinationStagePosition = this.stageNeutralPosition + new Vector3(0, -this.stageStartOffsetInRows * 0.85f * this.bubbleSize.y);
+						destinationStagePosition = this.stageNeutralPosition + new Vector3(0, -this.stageStartOffsetInRows * GameDefs.StageRowHeightInPercentOfBubbleHeight * this.bubbleSize.y);
 					}
 				}
 				else
@@ -789,11 +788,11 @@ public class StageBubblesManager : GameActionDelegate, MessangerGameMesageReceiv
 			this.messenger.sendMessage(msg);
         });
 
-		GameAction rootAbas = GASequence.sequenceWithActions(attachingActionAttachment,
+		GameAction rootAction = GASequence.sequenceWithActions(attachingActionAttachment,
 		                                                     GAParallel.parallelWithActions(popingActionAttachment, wobbilingActionAttachment, explosionActionAttachment),
-                                                             abas,
+                                                             stageMovingActionAttachment,
                                                              updateStateAttachment);
-		return rootAbas;
+		return rootAction;
 	}
 	
 	private void playBubbleGroupPopSound(int numOfBubbles)
@@ -1012,7 +1011,7 @@ public class StageBubblesManager : GameActionDelegate, MessangerGameMesageReceiv
                 }
 
                 this.stageStartOffsetInRows += fallspeed * deltaT;
-                this.stage.node.transform.position = this.stageNeutralPosition + new Vector3(0, -this.stageStartOffsetInRows * 0.85f * this.bubbleSize.y);
+                this.stage.node.transform.position = this.stageNeutralPosition + new Vector3(0, -this.stageStartOffsetInRows * GameDefs.StageRowHeightInPercentOfBubbleHeight * this.bubbleSize.y);
                 this.adjustBubblesVisibility();
 
                 if (this.stage.grid.NumberOfRows > 0)

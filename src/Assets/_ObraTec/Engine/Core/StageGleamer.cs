@@ -15,7 +15,7 @@ public class StageGleamer : MonoBehaviour {
 	void LateUpdate () {
 		if (this.enabled) {
 			dTime += Time.deltaTime;
-			if (dTime < 5){
+			if (dTime < GameDefs.StageGleamInterval){
 				return;
 			}
 			dTime = 0;

@@ -361,10 +361,9 @@ public class StageGrid {
         int bubblesCount = 0;
         for(int t = 0; t < (int)GameDefs.BubbleType.BubbleTypeMAX; t++)
         {
-            GameDefs.BubbleType type = (GameDefs.BubbleType)t;
             if (GameDefs.BubbleTypeInfos[t].mustBeDestroyedToCompleteLevel)
             {
-                bubblesCount += bubbleGridBubblesTypesStats[(int)type];
+                bubblesCount += bubbleGridBubblesTypesStats[t];
             }
         }
         return bubblesCount;
@@ -418,7 +417,7 @@ public class StageGrid {
     public bool boring()
     {
         //puzzle is boring if all the bubbles left (pins aside) are in the first row and none of them touch each other
-        bool notBoring = false;
+        bool isBoring = false;
         bool possibleBoring;
         if(bubbleGridRowCount == 0)
         {
@@ -485,10 +484,10 @@ public class StageGrid {
                     }
                 }
                 //if max streak is lower than 2 it means that all bubbles are separated
-                notBoring = (maxStreakCount < 2);
+                isBoring = (maxStreakCount < 2);
             }
         }
-        return notBoring;
+        return isBoring;
     }
 
     //HELPERS

@@ -56,7 +56,7 @@ public class Bubble : Entity, GameEntityPreparable {
         }
 
         //create node
-        node = ((GameObject)Object.Instantiate(stampObject)).GetComponent<SceneNodeBubbleNode>();
+        node = Object.Instantiate(stampObject).GetComponent<SceneNodeBubbleNode>();
         node.bubbleEntity = this;
 		node.game = game;
         node.transform.parent = game.scene.shootingSpaceNode.transform;
@@ -114,7 +114,6 @@ public class Bubble : Entity, GameEntityPreparable {
     
     public void setBodyRadiusScale(float bubbleBodyScale)
     {
-        CircleCollider2D bodyCircleCollider = node.circleCollider;
-        bodyCircleCollider.radius = defaultRadius * bubbleBodyScale;
+        node.circleCollider.radius = defaultRadius * bubbleBodyScale;
     }
 }

@@ -53,7 +53,7 @@ public class BubbleState : GameActionDelegate
 
 	public void load()
 	{
-        bubble.setBodyRadiusScale(0.5f);
+        bubble.setBodyRadiusScale(GameDefs.BubbleBodyScale);
 		bubble.state.attachNodeToBody();
 
         bubble.node.bubblePhysics.layer = LayerMask.NameToLayer("Bullet");
@@ -65,7 +65,7 @@ public class BubbleState : GameActionDelegate
 
     public void load2()
     {
-        bubble.setBodyRadiusScale(0.5f);
+        bubble.setBodyRadiusScale(GameDefs.BubbleBodyScale);
         bubble.state.attachNodeToBody();
       
         bubble.node.bubblePhysics.layer = LayerMask.NameToLayer("Bullet");
@@ -186,7 +186,7 @@ public class BubbleState : GameActionDelegate
         GADelay idle = GADelay.actionWithDuration(0.1f);
         
         GABlock start = GABlock.actionWithBlock(() => {
-            Vector3 shotVelocity = new Vector3(0, 10);
+            Vector3 shotVelocity = new Vector3(0, GameDefs.ShootingBubbleSpeed);
             shotVelocity = Quaternion.Euler(0, 0, bubble.node.rbody.rotation) * shotVelocity;
             GameUtils.setRBodyEnabled(bubble.node.rbody, true);
             bubble.node.rbody.velocity = shotVelocity;
@@ -258,11 +258,11 @@ public class BubbleState : GameActionDelegate
             GameUtils.setRBodyEnabled(bubble.node.rbody, true);
             bubble.node.bubblePhysics.layer = LayerMask.NameToLayer("Dead");
 
-            float deviation = UnityEngine.Random.Range(-1.0f, 1.0f) * 60; 
-            Vector2 shootingVelocity = new Vector2(0, 20);
+            float deviation = UnityEngine.Random.Range(-1.0f, 1.0f) * GameDefs.ShootingBubbleFlyAwayAngle; 
+            Vector2 shootingVelocity = new Vector2(0, GameDefs.ShootingBubbleFlyAwaySpeed);
             shootingVelocity = Quaternion.Euler(0, 0, deviation) * shootingVelocity;
 
-            bubble.node.rbody.gravityScale = 1.0f;
+            bubble.node.rbody.gravityScale = GameDefs.ShootingBubbleFlyAwayGravityScale;
             bubble.node.rbody.velocity = shootingVelocity;
         });
 
@@ -292,7 +292,7 @@ public class BubbleState : GameActionDelegate
             attachNodeToBody();
         });
 
-        GADelay waitBeforePop = GADelay.actionWithDuration(0.35f + UnityEngine.Random.Range(-1.0f, 1.0f) * 0.30f);
+        GADelay waitBeforePop = GADelay.actionWithDuration(GameDefs.ShootAndDestroyWaitTimeStart + UnityEngine.Random.Range(-1.0f, 1.0f) * GameDefs.ShootAndDestroyWaitTimeVariance);
 
         GABlock accumulateScore = GABlock.actionWithBlock(() => {
             Vector2 position = (Vector2)bubble.node.transform.position;

@@ -48,7 +48,7 @@ public class CannonSwapBubbleListener : MonoBehaviour, TouchDispatcherDelegate
 			cannon.loader.swapBubbleWithNextBubble();
 
             numOfSwaps++;
-            if (numOfSwaps >= 3)
+            if (numOfSwaps >= GameDefs.CannonSwapsBeforeHidingArrowHint)
             {
                 cannon.node.ArrowHintVisible = false;
             }
