@@ -146,9 +146,9 @@ public class SceneNodeMainMenuNode : SceneEnabler, GameDelegate, ModulesCarousel
 		progress = new ModulesGameProgress(database);
 		progress.handleGameStart();
 		
-		lastSelectedLevelIdInPuzzleEnvironment = new int[4];
+		lastSelectedLevelIdInPuzzleEnvironment = new int[GameDefs.GameEnvironmentsCount];
 		lastSelectedLevelIdInArcade = 1;
-		for (int i = 1; i <= 4; i++) {
+		for (int i = 1; i <= GameDefs.GameEnvironmentsCount; i++) {
 			lastSelectedLevelIdInPuzzleEnvironment[i-1] = 1;
 		}
 		
@@ -956,11 +956,11 @@ public class SceneNodeMainMenuNode : SceneEnabler, GameDelegate, ModulesCarousel
 			levelStatisticsAction.run();
 		});
 
-		GABlock postUpdateState = GABlock.actionWithBlock(delegate() {
+		GABlock preUpdateState = GABlock.actionWithBlock(delegate() {
 			environmentScreen = false;
 		});
 
-		return GASequence.sequenceWithActions(postUpdateState, resetStatisticsAction, animateAction);
+		return GASequence.sequenceWithActions(preUpdateState, resetStatisticsAction, animateAction);
 	}
 	
 	GameAction levelStatisticsShowAction()
@@ -1017,7 +1017,7 @@ public class SceneNodeMainMenuNode : SceneEnabler, GameDelegate, ModulesCarousel
 			}
 		};
 		
-		GADelay stepDelay = GADelay.actionWithDuration(0.333f);
+		GADelay stepDelay = GADelay.actionWithDuration(GameDefs.GameSummaryStageWhooshDelay);
 		GABlock stepDelayTrigger = GABlock.actionWithBlock(delegate() {
 			SoundSystem.Instance.playSfx("summary_whoosh");
 		});
@@ -1045,7 +1045,7 @@ public class SceneNodeMainMenuNode : SceneEnabler, GameDelegate, ModulesCarousel
 					
 				};
 				
-				GADelay actionDelay = GADelay.actionWithDuration(4f / 24.0f);
+				GADelay actionDelay = GADelay.actionWithDuration(GameDefs.GameSummaryHitEffectDelay);
 				GABlock actionDelayTrigger = GABlock.actionWithBlock(delegate() {
 					SoundSystem.Instance.playSfx(GameDefs.GameSummaryHitEffectsFiles[localTag-1]);
 				});
@@ -1125,7 +1125,7 @@ public class SceneNodeMainMenuNode : SceneEnabler, GameDelegate, ModulesCarousel
 				GameUtils.replaceSprite(menuTextSprites, summaryLeftStampNode.gameObject, summaryLeftStampName);
 			};
 			
-			GADelay actionDelayR2 = GADelay.actionWithDuration(4f / 24.0f);
+			GADelay actionDelayR2 = GADelay.actionWithDuration(GameDefs.GameSummaryNewHighscoreHitEffectDelay);
 			GABlock actionDelayTrigger2 = GABlock.actionWithBlock(delegate() {
 				SoundSystem.Instance.playSfx("summary_hit_hi");
 			});
@@ -1147,7 +1147,7 @@ public class SceneNodeMainMenuNode : SceneEnabler, GameDelegate, ModulesCarousel
 				GameUtils.replaceSprite(menuTextSprites, summaryRightStampNode.gameObject, summaryRightStampName);
 			};
 			
-			GADelay actionDelayR2 = GADelay.actionWithDuration(4f / 24.0f);
+			GADelay actionDelayR2 = GADelay.actionWithDuration(GameDefs.GameSummaryHitEffectDelay);
 			GABlock actionDelayTrigger2 = GABlock.actionWithBlock(delegate() {
 				SoundSystem.Instance.playSfx("summary_hit_hi");
 			});
@@ -1422,9 +1422,9 @@ public class SceneNodeMainMenuNode : SceneEnabler, GameDelegate, ModulesCarousel
 				levelId = itemIndex + 1;
 				
 				if (gameMode == GameDefs.GameMode.GameModeArcade) {
-					environmentId = (int)UnityEngine.Random.Range(1, 5);
+					environmentId = UnityEngine.Random.Range(1, 5);
 					while (progress.isEnvironmentUnlocked(environmentId) == false) {
-						environmentId = (int)UnityEngine.Random.Range(1, 5);
+						environmentId = UnityEngine.Random.Range(1, 5);
 					}
 				}
 				

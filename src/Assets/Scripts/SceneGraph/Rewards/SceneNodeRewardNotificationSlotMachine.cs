@@ -29,8 +29,7 @@ public class SceneNodeRewardNotificationSlotMachine : MonoBehaviour {
 					slowDown = false;
 					rewardText.text = TextLocalizer.Instance.getTranslation ("reward_your_reward");
 					gamePauseMenuAnimator.SetTrigger ("showSlotMachineButtons");
-					int intRot = (int)rotation;
-					switch(intRot) {
+					switch((int)rotation) {
 					case 72:
 						powerupListAnimator.SetTrigger ("rot_72");
 						break;
