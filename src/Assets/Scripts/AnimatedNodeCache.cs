@@ -24,7 +24,7 @@ public class AnimatedNodeCache {
 	}
 	
 	private GameObject makeNode() {
-		GameObject o = GameObject.Instantiate(this.stampObject) as GameObject;
+		GameObject o = GameObject.Instantiate(this.stampObject);
 		o.transform.parent = this.parent.transform;
 		return o;
 	}

@@ -52,7 +52,6 @@ public class SpriteTextureCache : MonoBehaviour {
 	}
 
 	private void preloadSprites() {
-		string lang = GameUtils.getLangFolder();
 		this.menuText = Resources.LoadAll<Sprite>(GameUtils.getResFolder() + "/" + GameUtils.getLangFolder() + "/MenuText");
 		this.stageText = Resources.LoadAll<Sprite>(GameUtils.getResFolder() + "/" + GameUtils.getLangFolder() + "/StageText");
 		this.stage = Resources.LoadAll<Sprite>(GameUtils.getResFolder() + "/Stage");

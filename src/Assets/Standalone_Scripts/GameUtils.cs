@@ -82,7 +82,7 @@ public class GameUtils
 			Match firstMatch = matches[0];
 			if (firstMatch.Groups.Count > 1) {
 				if (firstMatch.Groups[1].Length > 0) {
-					envId = (int)Int32.Parse(firstMatch.Groups[1].Value);
+					envId = Int32.Parse(firstMatch.Groups[1].Value);
 				} else {
 					result = false;
 				}
@@ -93,7 +93,7 @@ public class GameUtils
 			if (result) {
 				if (firstMatch.Groups.Count > 2) {
 					if (firstMatch.Groups[2].Length > 0) {
-						levelId = (int)Int32.Parse(firstMatch.Groups[2].Value);
+						levelId = Int32.Parse(firstMatch.Groups[2].Value);
 					} else {
 						result = false;
 					}
@@ -136,7 +136,7 @@ public class GameUtils
 			
 			if (firstMatch.Groups.Count > 1) {
 				if (firstMatch.Groups[1].Length > 0) {
-					levelId = (int)Int32.Parse(firstMatch.Groups[1].Value);
+					levelId = Int32.Parse(firstMatch.Groups[1].Value);
 				} else {
 					result = false;
 				}
@@ -308,7 +308,7 @@ public class GameUtils
 	public static string[] enumerateLevelsNames() {
 		String[] allLevels = new string[200]; // CONSTANTS
 		int destIndex = 0;
-		for (int i = 1; i <= 4; ++i) { // CONSTANTS
+		for (int i = 1; i <= GameDefs.GameEnvironmentsCount; ++i) {
 			destIndex = insertStringArrayVaulesAtIndex(allLevels, GameUtils.enumeratePuzzleModeLevelsNamesForEnvironment(i), destIndex);
 		}
 
@@ -351,38 +351,28 @@ public class GameUtils
 	}
 
 	public static string makePuzzleLevelNameWithId(int levelId, int environmentId) {
-		String levelName = null;
-
-		levelName = "PuzzleEnv" + environmentId + "Level" + GameUtils.getAtLeastTwoDigits(levelId);
-		
-		return levelName;
+		return "PuzzleEnv" + environmentId + "Level" + GameUtils.getAtLeastTwoDigits(levelId);
 	}
 
 	public static string makeArcadeLevelNameWithId(int levelId) {
-		String levelName = null;
-		
-		levelName = "ArcadeLevel" + GameUtils.getAtLeastThreeDigits(levelId);
-
-		return levelName;
+		return "ArcadeLevel" + GameUtils.getAtLeastThreeDigits(levelId);
 	}
 
 	public static string getAtLeastTwoDigits(int no) {
-		String res = no.ToString("D2"); // CONSTANTS
-		return res;
+		return no.ToString("D2"); // CONSTANTS
 	}
 
 	public static string getAtLeastThreeDigits(int no) {
-		String res = no.ToString("D3"); // CONSTANTS
-		return res;
+		return no.ToString("D3"); // CONSTANTS
 	}
 
 	public static float widthOfRowBubbles(int bubblesCount, float width) {
 		return 0.5f * width + bubblesCount * width  // CONSTANTS
-				+ Mathf.Max(0, bubblesCount - 1) * 0f * width; // CONSTANTS
+				+ Mathf.Max(0, bubblesCount - 1) * GameDefs.StageBubbleSpacingXInPercentOfBubbleWidth * width;
 	}
 
 	public static float heightOfBubbles(int bubblesCount, float height) {
-		return Mathf.Max(0, bubblesCount - 1) * 0.85f * height + height; // CONSTANTS
+		return Mathf.Max(0, bubblesCount - 1) * GameDefs.StageRowHeightInPercentOfBubbleHeight * height + height;
 	}
 
 

@@ -89,7 +89,7 @@ public class ModulesPanGestureRecognizer : MonoBehaviour, TouchDispatcherDelegat
         {
             case GestureRecognizerState.GestureRecognizerStatePossible:
                 float d = Km.vec3Length(Km.vec3Sub(currentTouch, initialTouchLocation));
-                if (d > 0.4f)
+                if (d > GameDefs.CarouselMinPanDistance)
                 {
                     state = GestureRecognizerState.GestureRecognizerStateEnded;
                 }
@@ -118,7 +118,7 @@ public class ModulesPanGestureRecognizer : MonoBehaviour, TouchDispatcherDelegat
             {
                 case GestureRecognizerState.GestureRecognizerStatePossible:
                     float distance = Km.vec3Length(Km.vec3Sub(currentTouch, initialTouchLocation));
-                    if (distance > 0.4f)
+                    if (distance > GameDefs.CarouselMinPanDistance)
                     {
                         state = GestureRecognizerState.GestureRecognizerStateBegan;
                     }

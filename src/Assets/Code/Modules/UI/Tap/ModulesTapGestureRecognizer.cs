@@ -38,7 +38,7 @@ public class ModulesTapGestureRecognizer : MonoBehaviour, TouchDispatcherDelegat
 
 	public void touchEnded(Vector3 currentTouch)
 	{
-		if (enabled && target != null && Km.vec3Length(Km.vec3Sub(currentTouch, initialTouchLocation)) <= 0.4f)
+		if (enabled && target != null && Km.vec3Length(Km.vec3Sub(currentTouch, initialTouchLocation)) <= GameDefs.CarouselMaxTapDistance)
 		{
 			target.didTap(this);
 		}
