@@ -22,7 +22,7 @@ public class GameLogger : MessangerGameMesageReceiver {
     int bubbleColor = message.paramI3;
 
     int typeIndex = -1;
-    for (int i = 0; i < 20; i++) {
+    for (int i = 0; i < GameDefs.NumberOfBubbleTypes; i++) {
       if (GameDefs.BubbleTypeInfos[i].participateInInitialMixing &&
         bubbleColorMap[i] == bubbleColor) {
         typeIndex = i;

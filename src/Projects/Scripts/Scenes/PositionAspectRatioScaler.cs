@@ -4,6 +4,6 @@ using UnityEngine;
 public class PositionAspectRatioScaler : MonoBehaviour {
 
 	public float scaleAspectRatioChange {
-		get { return Mathf.Min(1.0f, ((float)Screen.width / Screen.height) / (768.0f / 1024.0f)); }
+		get { return Mathf.Min(1.0f, ((float)Screen.width / Screen.height) / ((float)GameDefs.SpriteDesignedWidth / GameDefs.SpriteDesignedHeight)); }
 	}
 }

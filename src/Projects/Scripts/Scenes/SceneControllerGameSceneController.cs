@@ -76,7 +76,7 @@ public class SceneControllerGameSceneController : MonoBehaviour, GameDelegate, M
 	{
 		string gameSceneFilename = GameDefs.GameEnvironmentFiles[environment];
 		GameObject gameSceneNodePrefab = Resources.Load<GameObject>("Prefabs/Scenes/"+gameSceneFilename);
-		gameSceneNode = ((GameObject)Instantiate(gameSceneNodePrefab)).GetComponent<SceneNodeGameSceneNode>();
+		gameSceneNode = Instantiate(gameSceneNodePrefab).GetComponent<SceneNodeGameSceneNode>();
 		
 		gameSceneNode.pauseButton.callbackObject = this.gameObject;
 		gameSceneNode.powerUpStorageNode.callbackObject = this.gameObject;
@@ -84,7 +84,7 @@ public class SceneControllerGameSceneController : MonoBehaviour, GameDelegate, M
 		if(game == null)
 		{
 			GameObject gamePrefab = Resources.Load<GameObject>("Prefabs/Game/Game");
-			game = ((GameObject)Instantiate(gamePrefab)).GetComponent<Game>();
+			game = Instantiate(gamePrefab).GetComponent<Game>();
 		}
 		
 		game.target = this;
@@ -128,7 +128,7 @@ public class SceneControllerGameSceneController : MonoBehaviour, GameDelegate, M
 		if(pauseMenuNode.LoadingNode != null)
 			Destroy(pauseMenuNode.LoadingNode);
 
-		pauseMenuNode.LoadingNode = (GameObject) Instantiate(Resources.Load<GameObject>(GameDefs.GameEnvironmentPauseMenuLoadingNodesFiles[environment]));
+		pauseMenuNode.LoadingNode = Instantiate(Resources.Load<GameObject>(GameDefs.GameEnvironmentPauseMenuLoadingNodesFiles[environment]));
 
 		pauseMenuNode.LoadingNode.SetActive(false);
 		pauseMenuNode.LoadingNode.transform.parent = (pauseMenuNode).transform;

@@ -48,10 +48,10 @@ public class SceneControllerLevelSelectionCarouselLayouter : ModulesCarouselMenu
 		Vector3 vScreen = new Vector3(radius * vOut.x / -vOut.z, radius * vOut.y / -vOut.z);
 		item.transform.localPosition = vScreen;
 		
-		Vector3 localTransform = item.transform.localScale;
-		localTransform.x = scaleFactor / -vOut.z;
-		localTransform.y = scaleFactor / -vOut.z;
-		item.transform.localScale = localTransform;
+		Vector3 localScale = item.transform.localScale;
+		localScale.x = scaleFactor / -vOut.z;
+		localScale.y = scaleFactor / -vOut.z;
+		item.transform.localScale = localScale;
 
 		if(Mathf.Abs(angle) < 2.9670596f) {
 			item.SetActive(true);

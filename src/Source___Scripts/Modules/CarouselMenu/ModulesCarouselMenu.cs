@@ -147,10 +147,10 @@ public class ModulesCarouselMenu : MonoBehaviour,
         foreach (GameObject item in items)
         {
             float itemOffset = UtilsGameMath.cns_ShortestSignedDistanceCF(offset, i, numberOfItems);
-            bool buyable = layouter.carouselMenuLayoutItem(this, item, itemOffset, itemWidth);
+            bool tappable = layouter.carouselMenuLayoutItem(this, item, itemOffset, itemWidth);
 
             // enable or diseble tap recognizer for item
-            itemsTapGestureRecognizers[currentItemIdx].enabled = buyable;
+            itemsTapGestureRecognizers[currentItemIdx].enabled = tappable;
             ++currentItemIdx;
 
             ++i;

@@ -46,12 +46,11 @@ public class ModulesGameDataBase
 
     public bool load()
     {
-        bool ret = false;
         if (PlayerPrefs.HasKey("levelsStatsNo"))
         {
             return loadFromPreferences();
         }
-        return ret;
+        return false;
     }
 
     public void save()

@@ -5,8 +5,7 @@ public class ModulesGameLevelParser {
 
     public static ModulesGameLevelParser levelParser()
     {
-        ModulesGameLevelParser ret = new ModulesGameLevelParser();
-        return ret;
+        return new ModulesGameLevelParser();
     }
 
     public void parseLevelFromTMXFile(string fileName)
@@ -33,7 +32,7 @@ public class ModulesGameLevelParser {
             isEmpty = true;
             col = 0;
 
-            for (; col < 11; col++)
+            for (; col < GameDefs.StageColumns; col++)
             {
                 uint rawType = tmxFile.data[i1 + i2 * mapWidth];
                 if (rawType != 0)

@@ -17,8 +17,8 @@ public class ModulesGameProgress {
             string[] names = GameUtils.enumerateLevelsNames();
             gameDataBase.makeWithLevelsNames(names);
 
-            updatePuzzleLevelsLocksAndUpdateUnlockFlag(GameDefs.GameLevelsUnlockFlag.GameLevelsUnlockFlagNull, 10);
-            updateArcadeLevelsLocksAndUpdateUnlockFlag(GameDefs.GameLevelsUnlockFlag.GameLevelsUnlockFlagNull, 10);
+            updatePuzzleLevelsLocksAndUpdateUnlockFlag(GameDefs.GameLevelsUnlockFlag.GameLevelsUnlockFlagNull, GameDefs.InitialStarsToUnlockLevels);
+            updateArcadeLevelsLocksAndUpdateUnlockFlag(GameDefs.GameLevelsUnlockFlag.GameLevelsUnlockFlagNull, GameDefs.InitialStarsToUnlockLevels);
 
             gameDataBase.save();
         }
@@ -112,11 +112,11 @@ public class ModulesGameProgress {
 
             if ( gameMode == GameDefs.GameMode.GameModePuzzle)
             {
-                unlockFlag = updatePuzzleLevelsLocksAndUpdateUnlockFlag(unlockFlag, gameDataBase.StarsAccountPuzzle + 10);
+                unlockFlag = updatePuzzleLevelsLocksAndUpdateUnlockFlag(unlockFlag, gameDataBase.StarsAccountPuzzle + GameDefs.InitialStarsToUnlockLevels);
             }
             else if ( gameMode == GameDefs.GameMode.GameModeArcade)
             {
-                unlockFlag = updateArcadeLevelsLocksAndUpdateUnlockFlag(unlockFlag, gameDataBase.StarsAccountArcade + 10);
+                unlockFlag = updateArcadeLevelsLocksAndUpdateUnlockFlag(unlockFlag, gameDataBase.StarsAccountArcade + GameDefs.InitialStarsToUnlockLevels);
             }
             else
             {

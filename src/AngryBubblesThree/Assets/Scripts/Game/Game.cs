@@ -107,8 +107,7 @@ public class Game : MonoBehaviour, MessangerGameMesageReceiver, ModulesGameLevel
 
 		// Work out which sprite sheet we need for the background
 		// So the cloning procedure can take the new sprite into account.
-		SpriteTextureCache lol = SpriteTextureCache.Instance;
-		stageSprites = lol.Stage;
+		stageSprites = SpriteTextureCache.Instance.Stage;
 
 		// We assume below all tiles are square
 		Sprite tilespr = GameUtils.getSpriteByName(stageSprites, "baloon_black");
@@ -163,12 +162,12 @@ public class Game : MonoBehaviour, MessangerGameMesageReceiver, ModulesGameLevel
 		scene.stage.transform.position = _stageAB;
 		
 		// Update wall widths, position
-		float _wallWidthForwardHackAB = ((BoxCollider2D)scene.GetComponent<BoxCollider2D>()).size.x - stageSize.x;
-		Vector2 _leftWallSizeAB = ((BoxCollider2D)scene.leftWallBodyNode.GetComponent<BoxCollider2D>()).size;
+		float _wallWidthForwardHackAB = scene.GetComponent<BoxCollider2D>().size.x - stageSize.x;
+		Vector2 _leftWallSizeAB = scene.leftWallBodyNode.GetComponent<BoxCollider2D>().size;
 		_leftWallSizeAB.x = _wallWidthForwardHackAB;
 		
-		float _wallWidthBackHackAB = ((BoxCollider2D)scene.GetComponent<BoxCollider2D>()).size.x - stageSize.x;
-		Vector2 _rightWallSizeAB = ((BoxCollider2D)scene.rightWallBodyNode.GetComponent<BoxCollider2D>()).size;
+		float _wallWidthBackHackAB = scene.GetComponent<BoxCollider2D>().size.x - stageSize.x;
+		Vector2 _rightWallSizeAB = scene.rightWallBodyNode.GetComponent<BoxCollider2D>().size;
 		_rightWallSizeAB.x = _wallWidthBackHackAB;
 		
 		Vector2 _topBarrierDecorationNodePositionAB = (Vector2)scene.topBarrierDecorationNode.transform.position;
