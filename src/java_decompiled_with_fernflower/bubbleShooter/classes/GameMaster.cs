@@ -101,29 +101,29 @@ public class GameMaster : Entity, GameEntityPreparable {
 		float duration = 0f;
 		if (mode == GameDefs.GameMode.GameModeArcade)
 		{
-			duration = 1f;
+			duration = GameDefs.StageIntroductionDelayArcade;
 		}
 		else
 		{
-			duration = 0f;
+			duration = GameDefs.StageIntroductionDelayPuzzle;
 		}
 		GABlockWithFinish.block block = delegate(GABlockWithFinish.finishBlock finish)
 		{
-			this.stage.bubblesManager.introduceStageWithDelay(duration, 5f, delegate
+			this.stage.bubblesManager.introduceStageWithDelay(duration, GameDefs.StageIntroductionSpeed, delegate
 			{
 				finish();
 			});
 		};
-		GameAction gameAction = GABlockWithFinish.actionWithBlocks(block);
+		GameAction introduceStageAction = GABlockWithFinish.actionWithBlocks(block);
 		GAAnimate levelStartAnimate = GAAnimate.createAction();
 		levelStartAnimate.animator = this.sceneNode.hudStripeNode.GetComponent<global::UnityEngine.Animator>();
 		levelStartAnimate.stateName = GameDefs.HudStripeNames[this.sceneNode.identifier - 1] + "_SlideLevelStart";
 		levelStartAnimate.animationDidRunDelegate = delegate
 		{
-			SoundSystem.Instance.playSfx(GameDefs.GameEnvironmentsSounds[this.sceneNode.identifier - 1, 0]);
+			SoundSystem.Instance.playSfx(GameDefs.GameEnvironmentsSounds[this.sceneNode.identifier - 1, (int)GameDefs.GameEnvironmentSoundType.GameEnvironmentSoundTypeStart]);
 		};
 		GameAction levelStartAction = levelStartAnimate;
-		GameAction gameAction2 = GABlock.actionWithBlock(delegate
+		GameAction startGameplayAction = GABlock.actionWithBlock(delegate
 		{
 			if (this.mode == GameDefs.GameMode.GameModePuzzle)
 			{
@@ -190,7 +190,7 @@ public class GameMaster : Entity, GameEntityPreparable {
 		GAWaitForMessage waitForBarrierHit = GAWaitForMessage.createAction();
 		waitForBarrierHit.messageType = GameMessages.MessageTypeStageHitBarrier;
 		waitForBarrierHit.messanger = game.messanger;
-		GameAction gameAction3 = GABlock.actionWithBlock(delegate
+		GameAction barrierHitAction = GABlock.actionWithBlock(delegate
 		{
 			this.stage.bubblesManager.stageFallSpeed = 0f;
 			if (this.action != null)
@@ -202,9 +202,9 @@ public class GameMaster : Entity, GameEntityPreparable {
 		});
 		return GASequence.sequenceWithActions(new GameAction[]
 		{
-			gameAction,
+			introduceStageAction,
 			levelStartAction,
-			gameAction2,
+			startGameplayAction,
 			GAParallel.parallelWithActions(new GameAction[]
 			{
 				GARepeatForever.actionWithAction(GASequence.sequenceWithActions(new GameAction[]
@@ -217,7 +217,7 @@ public class GameMaster : Entity, GameEntityPreparable {
 				GASequence.sequenceWithActions(new GameAction[]
 				{
 					waitForBarrierHit,
-					gameAction3
+					barrierHitAction
 				})
 			})
 		});
@@ -225,7 +225,7 @@ public class GameMaster : Entity, GameEntityPreparable {
 
 	private GameAction gameClearedActionWithGame(Game game)
 	{
-		GABlock gABlock = GABlock.actionWithBlock(delegate
+		GABlock deactivateShooter = GABlock.actionWithBlock(delegate
 		{
 			if (this.cannon.shooter.active())
 			{
@@ -233,22 +233,22 @@ public class GameMaster : Entity, GameEntityPreparable {
 			}
 		});
 		GARepeatWhile.predicate predicate = () => this.cannon.clip.numOfBubbles() > 0;
-		GameAction gameAction = GABlock.actionWithBlock(delegate
+		GameAction endBubblesSoundAction = GABlock.actionWithBlock(delegate
 		{
 			SoundSystem.Instance.playSfx("puzzle_endbubbles");
 		});
-		GameAction gameAction2 = GABlock.actionWithBlock(delegate
+		GameAction loadAndAimAction = GABlock.actionWithBlock(delegate
 		{
 			this.cannon.loader.loadShootingBubble();
-			this.cannon.node.bodyNode.transform.rotation = Quaternion.Euler(0f, 0f, UnityEngine.Random.Range(-1f, 1f) * 30f);
+			this.cannon.node.bodyNode.transform.rotation = Quaternion.Euler(0f, 0f, UnityEngine.Random.Range(-1f, 1f) * GameDefs.CannonBurstSpreadAngle);
 		});
-		GADelay gADelay = GADelay.actionWithDuration(0.01f);
-		GameAction gameAction3 = GABlock.actionWithBlock(delegate
+		GADelay delayAfterLoad = GADelay.actionWithDuration(0.01f);
+		GameAction shootAndDestroyAction = GABlock.actionWithBlock(delegate
 		{
 			this.cannon.shooter.shootAndDestroy();
 		});
-		GADelay gADelay2 = GADelay.actionWithDuration(0.01f);
-		GameAction gameAction4 = GABlock.actionWithBlock(delegate
+		GADelay delayAfterShoot = GADelay.actionWithDuration(0.01f);
+		GameAction resetCannonRotationAction = GABlock.actionWithBlock(delegate
 		{
 			this.cannon.node.bodyNode.transform.rotation = Quaternion.identity;
 		});
@@ -258,45 +258,45 @@ public class GameMaster : Entity, GameEntityPreparable {
 		levelClearedAnimate.animationDidRunDelegate = delegate
 		{
 			SoundSystem.Instance.stopBackgroundMusic();
-			SoundSystem.Instance.playSfx(GameDefs.GameEnvironmentsSounds[this.sceneNode.identifier - 1, 1]);
+			SoundSystem.Instance.playSfx(GameDefs.GameEnvironmentsSounds[this.sceneNode.identifier - 1, (int)GameDefs.GameEnvironmentSoundType.GameEnvironmentSoundTypeWon]);
 		};
 		GameAction levelClearedAction = levelClearedAnimate;
-		GameAction gameAction5 = GABlock.actionWithBlock(delegate
+		GameAction gameOverAction = GABlock.actionWithBlock(delegate
 		{
 			MessangerGameMessage messangerGameMessage = game.messanger.acquireResuseableMessage();
 			messangerGameMessage.type = GameMessages.MessageTypeGameOver;
-			messangerGameMessage.paramI1 = 0;
+			messangerGameMessage.paramI1 = (int)GameDefs.GameResult.GameResultStageResolved;
 			game.messanger.sendMessage(messangerGameMessage);
 		});
 		List<GameAction> list = new List<GameAction>();
-		list.Add(gABlock);
+		list.Add(deactivateShooter);
 		if (!this.disableGameEndBonus)
 		{
-			list.Add(gameAction);
+			list.Add(endBubblesSoundAction);
 			list.Add(GARepeatWhile.actionWithPredicate(predicate, GASequence.sequenceWithActions(new GameAction[]
 			{
-				gameAction2,
-				gADelay,
-				gameAction3,
-				gADelay2
+				loadAndAimAction,
+				delayAfterLoad,
+				shootAndDestroyAction,
+				delayAfterShoot
 			})));
-			list.Add(gameAction4);
+			list.Add(resetCannonRotationAction);
 		}
 		list.Add(levelClearedAction);
-		list.Add(gameAction5);
+		list.Add(gameOverAction);
 		return GASequence.sequenceWithActionArray(list.ToArray());
 	}
 
 	private GameAction gameFailedActionWithGame(Game game)
 	{
-		GABlock gABlock = GABlock.actionWithBlock(delegate
+		GABlock deactivateShooter = GABlock.actionWithBlock(delegate
 		{
 			if (this.cannon.shooter.active())
 			{
 				this.cannon.shooter.deactivate();
 			}
 		});
-		GARepeatWhile gARepeatWhile = GARepeatWhile.actionWithPredicate(() => this.stage.bubblesManager.visibleRowsCount() > 0, GASequence.sequenceWithActions(new GameAction[]
+		GARepeatWhile popRowsAction = GARepeatWhile.actionWithPredicate(() => this.stage.bubblesManager.visibleRowsCount() > 0, GASequence.sequenceWithActions(new GameAction[]
 		{
 			GABlock.actionWithBlock(delegate
 			{
@@ -310,22 +310,22 @@ public class GameMaster : Entity, GameEntityPreparable {
 		levelFailedAnimate.animationDidRunDelegate = delegate
 		{
 			SoundSystem.Instance.stopBackgroundMusic();
-			SoundSystem.Instance.playSfx(GameDefs.GameEnvironmentsSounds[this.sceneNode.identifier - 1, 2]);
+			SoundSystem.Instance.playSfx(GameDefs.GameEnvironmentsSounds[this.sceneNode.identifier - 1, (int)GameDefs.GameEnvironmentSoundType.GameEnvironmentSoundTypeLost]);
 		};
 		GameAction levelFailedAction = levelFailedAnimate;
-		GameAction gameAction = GABlock.actionWithBlock(delegate
+		GameAction gameOverAction = GABlock.actionWithBlock(delegate
 		{
 			MessangerGameMessage messangerGameMessage = game.messanger.acquireResuseableMessage();
 			messangerGameMessage.type = GameMessages.MessageTypeGameOver;
-			messangerGameMessage.paramI1 = 1;
+			messangerGameMessage.paramI1 = (int)GameDefs.GameResult.GameResultNoMoreShootingBubbles;
 			game.messanger.sendMessage(messangerGameMessage);
 		});
 		return GASequence.sequenceWithActions(new GameAction[]
 		{
-			gABlock,
-			gARepeatWhile,
+			deactivateShooter,
+			popRowsAction,
 			levelFailedAction,
-			gameAction
+			gameOverAction
 		});
 	}
 }
