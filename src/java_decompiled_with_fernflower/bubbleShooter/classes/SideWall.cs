@@ -33,7 +33,6 @@ public class SideWall : Entity, GameEntityPreparable {
 		this.node = (SpriteRenderer)parameters["node"];
 		this.bodyNode = (global::UnityEngine.GameObject)parameters["bodyNode"];
 		global::UnityEngine.ParticleSystem particleSystem = (global::UnityEngine.ParticleSystem)parameters["bounceEffectParticleSystem"];
-		float num = (float)parameters["height"];
 		this.bodyNode.layer = LayerMask.NameToLayer("Wall");
 		this.body = this.bodyNode.GetComponent<Rigidbody2D>();
 		this.bounceEffect = new SideWallBounceEffect();

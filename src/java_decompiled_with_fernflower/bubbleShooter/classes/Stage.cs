@@ -49,7 +49,7 @@ public class Stage : Entity, GameEntityPreparable {
 
 	public void prepareUsingParameters(Dictionary<object, object> parameters, Game game)
 	{
-		int num = (int)parameters["stageColumnsCount"];
+		int stageColumnsCount = (int)parameters["stageColumnsCount"];
 		this.node = (global::UnityEngine.GameObject)parameters["node"];
 		this.effectsNode = (global::UnityEngine.GameObject)parameters["effectsNode"];
 		this.topBarrier = (TopBarrier)parameters["topBarrier"];
@@ -58,7 +58,7 @@ public class Stage : Entity, GameEntityPreparable {
 		this.rightWall = (SideWall)parameters["rightWall"];
 		this.powerupStorageNode = (SceneNodePowerupStorageNode)parameters["powerupStorage"];
 		this.powerupStorageNode.messanger = game.messanger;
-		this.grid = new StageGrid(num, false);
+		this.grid = new StageGrid(stageColumnsCount, false);
 		this.bubblesManager = new StageBubblesManager();
 		this.bubblesManager.bubbleSize = (Vector2)parameters["bubbleSize"];
 		this.bubblesManager.adjustNodePositionOnRowCountChange = true;
@@ -72,7 +72,7 @@ public class Stage : Entity, GameEntityPreparable {
 		this.gleamer.stage = this;
 		this.gleamer.activate();
 		this.explosionCache = new AnimatedNodeCache("Prefabs/Bubble/Explosion", this.effectsNode, 0);
-		this.laserBeam = (global::UnityEngine.GameObject)global::UnityEngine.Object.Instantiate(Resources.Load<global::UnityEngine.GameObject>("Prefabs/Game/LaserBeam"));
+		this.laserBeam = global::UnityEngine.Object.Instantiate(Resources.Load<global::UnityEngine.GameObject>("Prefabs/Game/LaserBeam"));
 		this.laserBeam.transform.parent = this.effectsNode.transform;
 		GameUtils.setVisibility(this.laserBeam.transform, false);
 	}

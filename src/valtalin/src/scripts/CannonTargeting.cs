@@ -110,7 +110,7 @@ public class CannonTargeting : MessangerGameMesageReceiver {
 
 		cocos2dAngle = UtilsGameMath.normalizeAngleInRadiansToRelativeAngleInRadiansF(cocos2dAngle);
 		cocos2dAngle -= Mathf.PI/2;
-		cocos2dAngle = Mathf.Clamp(cocos2dAngle, -(Mathf.PI/3f), (Mathf.PI/3f));
+		cocos2dAngle = Mathf.Clamp(cocos2dAngle, GameDefs.CannonMinAngle, GameDefs.CannonMaxAngle);
 		node.bodyNode.transform.rotation = Quaternion.Euler(0f, 0f, -UtilsGameMath.angleInRadiansToCocos2dAngleInRadians(cocos2dAngle) * Mathf.Rad2Deg);
 
 		float distortion = Mathf.Tan(cocos2dAngle / 4f);

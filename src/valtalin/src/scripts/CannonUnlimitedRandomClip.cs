@@ -68,7 +68,7 @@ public class CannonUnlimitedRandomClip : CannonClip {
 		int[] sampledTypes = new int[21];
 
 		int numOfUsableTypes = 0;
-		int aux = 0;
+		int sampledTypesSum = 0;
 		// to run some prob we need first calculate num of types of bubbles
 		int j = 0;
 		for (; j < GameDefs.NumberOfBubbleTypes; j++) {
@@ -80,28 +80,28 @@ public class CannonUnlimitedRandomClip : CannonClip {
 		// would artificialy decrease probability of other bubble types
 		if (stageGrid.numberOfDrawableBubblesOnStage() > 0) {
 			for (j = 0; j < GameDefs.NumberOfBubbleTypes; j++) {
-				int aux2 = stageGrid.numberOfBubblesWithType((GameDefs.BubbleType)j);
-				sampledShootingTypes[j] = sampledShootingTypes[j] && aux2 > 0;
-				sampledTypes[j] = aux2;
+				int bubblesWithTypeCount = stageGrid.numberOfBubblesWithType((GameDefs.BubbleType)j);
+				sampledShootingTypes[j] = sampledShootingTypes[j] && bubblesWithTypeCount > 0;
+				sampledTypes[j] = bubblesWithTypeCount;
 			}
 		}
 
 		for (j = 0; j < GameDefs.NumberOfBubbleTypes; j++) {
 			if (sampledShootingTypes[j]) {
 				numOfUsableTypes++;
-				aux += sampledTypes[j];
+				sampledTypesSum += sampledTypes[j];
 			}
 		}
 
-		if (numOfPoppedBubbles > 0 && numOfUsableTypes > 1 && sampledShootingTypes[(int)lastBubbleType] && lastBubbleTypeCount >= 1) {
+		if (numOfPoppedBubbles > 0 && numOfUsableTypes > 1 && sampledShootingTypes[(int)lastBubbleType] && lastBubbleTypeCount >= GameDefs.CannonMaxSameBubbles) {
 			sampledShootingTypes[(int)lastBubbleType] = false;
 			numOfUsableTypes--;
-			aux -= sampledTypes[(int)lastBubbleType];
+			sampledTypesSum -= sampledTypes[(int)lastBubbleType];
 		}
 
 		// do the probability roll
 		j = 0;
-		int val = UnityEngine.Random.Range(0, aux);
+		int val = UnityEngine.Random.Range(0, sampledTypesSum);
 		for (j = 0; ; j++) {
 			if (sampledShootingTypes[j]) {
 				if (val < sampledTypes[j]) {

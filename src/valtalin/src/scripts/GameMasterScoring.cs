@@ -52,14 +52,14 @@ public class GameMasterScoring : MessangerGameMesageReceiver {
 
 	public void receiveMessage(MessangerGameMessage message) {
 		if (message.type == GameMessages.MessageTypeBubbleDestroyed) {
-			int score = 10;
+			int score = GameDefs.ScoreForBubble;
 			Vector3 position = new Vector3(message.paramF1, message.paramF2);
 			showScoreLabel(score, position);
 			gameMaster.score += score;
 			gameMaster.scoreNode.setText(gameMaster.score.ToString("D6"));
 
 		} else if (message.type == GameMessages.MessageTypeUnusedBubbleDestroyed) {
-			int score = 50 + numberOfUnusedBubble * 10;
+			int score = GameDefs.ScoreForUnusedBubble + numberOfUnusedBubble * 10;
 			numberOfUnusedBubble++;
 
 			Vector3 position = new Vector3(message.paramF1, message.paramF2);
@@ -96,7 +96,7 @@ public class GameMasterScoring : MessangerGameMesageReceiver {
 		} else if (message.type == GameMessages.MessageTypePowerupCollected) {
 			GameDefs.BubbleType type = (GameDefs.BubbleType)message.paramI1;
 			if (type == GameDefs.BubbleType.BubbleTypePowerupBonus) {
-				int score = 1000;
+				int score = GameDefs.ScoreForBonusBubble;
 				Vector3 position = new Vector3(message.paramF1, message.paramF2);
 				showScoreLabel(score, position);
 				gameMaster.score += score;
@@ -125,7 +125,7 @@ public class GameMasterScoring : MessangerGameMesageReceiver {
 		bonusBubblesDestroyed += bubblesDestroyed;
 
 		if (bonusComboTurn >= 3) {
-			int base_pts = bubblesDestroyed * 50;
+			int base_pts = bubblesDestroyed * GameDefs.ScoreComboBonusBubbleScore;
 			int plus_pts = UtilsGameMath.sumOfArithmeticSequence(bulletsLimit * 10, 10, bubblesDestroyed);
 			returnBonus = base_pts + plus_pts;
 		}
@@ -142,7 +142,7 @@ public class GameMasterScoring : MessangerGameMesageReceiver {
 		int bulletsLimit = bonusBubblesDestroyed;
 		bonusBubblesDestroyed += bubblesDestroyed;
 
-		int base_pts = bubblesDestroyed * 100;
+		int base_pts = bubblesDestroyed * GameDefs.ScoreDropBonusBubbleScore;
 		int plus_pts = UtilsGameMath.sumOfArithmeticSequence(bulletsLimit * 10, 10, bubblesDestroyed);
 		return base_pts + plus_pts;
 	}
