@@ -7,7 +7,7 @@ public static partial class GameStart
 {
 	static void registerGamePrefabs()
 	{
-		for (int i = 0; i < 4; i++) {
+		for (int i = 0; i < GameDefs.GameEnvironmentsCount; i++) {
 			int env = i;
 			string stripe = GameDefs.GameEnvironmentPauseMenuLoadingNodesFiles[i];
 			Engine.RegisterPrefab("Prefabs/Scenes/" + GameDefs.GameEnvironmentFiles[i], delegate() { return gameScene(env); });
@@ -64,7 +64,7 @@ public static partial class GameStart
 		SceneNodeGameSceneNode s = o.AddComponent<SceneNodeGameSceneNode>();
 		s.identifier = env + 1;
 		s.background = sprite("Background", o, 0, 0);
-		s.background.sprite = blank("background_" + environmentNames[env], 768, 1024);
+		s.background.sprite = blank("background_" + environmentNames[env], GameDefs.SpriteDesignedWidth, GameDefs.SpriteDesignedHeight);
 
 		// stage, its barriers and decorations (Game.loadLevel puts them at the stage's top, 9.64 above the crossbow)
 		s.stage = node("Stage", o, 0, 5.34f);

@@ -64,8 +64,7 @@ public static partial class GameStart
 		// show their stars counters
 		animator(menu, "MainMenu_Idle", "MainMenu_Idle", "checkReward", "puzzleStepIn", "setupPuzzleStarsCounter", "arcadeStepIn", "setupArcadeStarsCounter",
 			"MainMenu_SummaryStepOut", "setupPuzzleStarsCounter", "MainMenu_SummaryStepOutArcade", "setupArcadeStarsCounter");
-		GameObject back = node("BackKeyHandler", null, 0, 0);
-		BackKeycodeHandler backKey = back.AddComponent<BackKeycodeHandler>();
+		BackKeycodeHandler backKey = node("BackKeyHandler", null, 0, 0).AddComponent<BackKeycodeHandler>();
 		backKey.gameObject = menu;
 		backKey.methodName = "OnBackKeyPressed";
 
@@ -88,9 +87,9 @@ public static partial class GameStart
 		sprite("header", m.puzzleHeaderParent, 0, 0);
 		m.arcadeHeaderParent = node("ArcadeHeader", menu, 0, 4.0f);
 		sprite("header", m.arcadeHeaderParent, 0, 0);
-		m.environmentHeaderParents = new GameObject[4];
-		m.environmentIconNodes = new GameObject[4];
-		for (int i = 0; i < 4; i++) {
+		m.environmentHeaderParents = new GameObject[GameDefs.GameEnvironmentsCount];
+		m.environmentIconNodes = new GameObject[GameDefs.GameEnvironmentsCount];
+		for (int i = 0; i < GameDefs.GameEnvironmentsCount; i++) {
 			m.environmentHeaderParents[i] = node("EnvironmentHeader" + environmentNames[i], menu, 0, 4.0f);
 			sprite("header", m.environmentHeaderParents[i], 0, 0);
 			ControlSpriteButton icon = button("EnvironmentIcon" + environmentNames[i], menu, -2.7f + i * 1.8f, 3.6f, menu, "onSelectEnvironment" + environmentNames[i], 1.6f, 1.2f);
@@ -152,7 +151,7 @@ public static partial class GameStart
 			{ "Main", new GameObject[] { puzzleButton, arcadeButton } },
 			{ "Islands", new GameObject[] { m.environmentIconNodes[0], m.environmentIconNodes[1], m.environmentIconNodes[2], m.environmentIconNodes[3], m.puzzleHeaderParent } },
 			{ "Arcade", new GameObject[] { m.environmentArcadeIconNode, m.arcadeHeaderParent, m.arcadeLevelSelectionCarouselFrontNode } } };
-		for (int i = 0; i < 4; i++) {
+		for (int i = 0; i < GameDefs.GameEnvironmentsCount; i++) {
 			curves.screens["Environment" + (i + 1)] = new GameObject[] { m.environmentIconNodes[i], m.environmentHeaderParents[i], m.puzzleLevelSelectionCarouselFrontNode };
 		}
 
